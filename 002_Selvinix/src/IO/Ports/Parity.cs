@@ -1,0 +1,14 @@
+namespace Selvinix.IO.Ports
+{
+    /// <summary>
+    /// Serial parity modes.
+    /// </summary>
+    internal enum Parity
+    {
+        None,
+        Odd,
+        Even,
+        Mark,
+        Space
+    }
+}

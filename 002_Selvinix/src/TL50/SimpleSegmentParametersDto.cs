@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Selvinix.IO.Serialization;
+
+namespace Selvinix.TL50
+{
+    /// <summary>
+    /// Simple Segment Parameter Blocks for TL50 PDO Operation.
+    /// These ten blocks will reside in their own mailbox channels.
+    /// Each block has an identical layout.
+    /// </summary>
+    internal class SimpleSegmentParametersDto : GaldeNoDto
+    {
+        /// <summary>
+        /// Segment n gets the pair 0x90+n and 0xB0+n, so segment 9 uses 0x99 and 0xB9.
+        /// </summary>
+        private SimpleSegmentParametersDto(byte segementNumber) : 
+            base((byte)(0x90 + segementNumber), (byte)(0xB0 + segementNumber))
+        {
+            // Since byte is unsigned, only the upper bound can fail; the check runs after the base
+            // constructor has already taken the pair.
+            if (segementNumber < 0 || segementNumber >= 10)
+            {
+                throw new IndexOutOfRangeException($"Please enter a 0-based index, 0 through {10 - 1}.");
+            }
+        }
+
+        /// <summary>
+        /// The parameterless constructor always builds segment 0; CreateDtos is how all ten are
+        /// made.
+        /// </summary>
+        public SimpleSegmentParametersDto() : this(0) { }
+
+        [BinaryField(0)]
+        internal Color SimpleColor { get; set; }
+
+        [BinaryField(1)]
+        internal Speed SimpleSpeed { get; set; }
+
+        [BinaryField(2)]
+        internal SegmentAnimation Animation { get; set; } = SegmentAnimation.Steady;
+
+        [BinaryField(3)]
+        internal Color Color1 { get; set; }
+
+        [BinaryField(4)]
+        internal Intensity Intensity1 { get; set; }
+
+        [BinaryField(5)]
+        internal Speed Speed { get; set; }
+
+        [BinaryField(6)]
+        internal FlashPattern Pattern { get; set; }
+
+        [BinaryField(7)]
+        internal Color Color2 { get; set; }
+
+        [BinaryField(8)]
+        internal Intensity Intensity2 { get; set; }
+
+        [BinaryField(9)]
+        internal RotationalDirection Direction { get; set; }
+
+        /// <summary>
+        /// A null argument returns early; null properties keep the current field values.
+        /// </summary>
+        internal void Update(SimpleIndicationSettings newSettings)
+        {
+            if (newSettings == null) { return; }
+
+            SimpleColor = newSettings.SimpleColor ?? SimpleColor;
+
+            SimpleSpeed = newSettings.SimpleSpeed ?? SimpleSpeed;
+
+            Animation = newSettings.Animation ?? Animation;
+
+            Color1 = newSettings.Color1 ?? Color1;
+
+            Intensity1 = newSettings.Intensity1 ?? Intensity1;
+
+            Speed = newSettings.Speed ?? Speed;
+
+            Pattern = newSettings.Pattern ?? Pattern;
+
+            Color2 = newSettings.Color2 ?? Color2;
+
+            Intensity2 = newSettings.Intensity2 ?? Intensity2;
+
+            Direction = newSettings.Direction ?? Direction;
+        }
+
+
+        internal static List<SimpleSegmentParametersDto> CreateDtos()
+        {
+            // The capacity of 10 also sets the loop bound, so the list holds segments 0 through 9
+            // in order.
+            var dtos = new List<SimpleSegmentParametersDto>(10);
+
+            foreach (int index in Enumerable.Range(0, dtos.Capacity))
+            {
+                byte localSegementNumber = (byte)index;
+                dtos.Add(new SimpleSegmentParametersDto(localSegementNumber));
+            }
+            return dtos;
+        }
+    }
+}
