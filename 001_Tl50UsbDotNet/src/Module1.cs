@@ -1,3 +1,5 @@
+using Tl50UsbDotNet;
+
 internal partial class Module1
 {
     /// <summary>

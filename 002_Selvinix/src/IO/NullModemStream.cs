@@ -9,6 +9,9 @@ namespace Selvinix.IO;
 /// </summary>
 internal sealed class NullModemStream : IDisposable
 {
+    private Channel<byte> _dataChannel1;
+    private Channel<byte> _dataChannel2;
+
     /// <summary>
     /// Constructor.
     /// </summary>

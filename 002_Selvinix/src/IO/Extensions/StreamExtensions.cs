@@ -12,6 +12,16 @@ namespace Selvinix.IO.Extensions
     internal static class StreamExtensions
     {
         /// <summary>
+        /// The first count bytes of the array behind the stream, from offset 0 whatever its
+        /// position; the stream must be publicly visible.
+        /// </summary>
+        internal static Memory<byte> GetMemory(this MemoryStream stream, int count)
+        {
+            if (stream == null) throw new ArgumentNullException(nameof(stream));
+            return new Memory<byte>(stream.GetBuffer(), 0, count);
+        }
+
+        /// <summary>
         /// Loops until the whole buffer is filled, so a short read never returns early; an empty
         /// buffer returns 0 without reading.
         /// </summary>

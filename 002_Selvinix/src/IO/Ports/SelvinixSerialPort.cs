@@ -33,7 +33,7 @@ namespace Selvinix.IO.Ports
             Port = new System.IO.Ports.SerialPort(config.Name)
             {
                 BaudRate = config.BaudRate!,
-                Parity = _config.Parity,
+                Parity = (System.IO.Ports.Parity)_config.Parity,
                 StopBits = _config.StopBits.ToSystemStopBits(),
                 DataBits = _config.DataBits.ToInt()
             };
@@ -95,7 +95,7 @@ namespace Selvinix.IO.Ports
             set
             {
                 _config.Parity = value;
-                Port.Parity = _config.Parity;
+                Port.Parity = (System.IO.Ports.Parity)_config.Parity;
             }
         }
 

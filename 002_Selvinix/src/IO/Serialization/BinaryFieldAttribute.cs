@@ -14,10 +14,10 @@ internal class BinaryFieldAttribute : Attribute
     /// <param name="ordinal">The 0-based index of the field relative to the first properties of the <see cref="BinaryDto"/>.</param>
     /// <param name="offset">The byte-offset of the field. If this is zero, the offset will be implicity calculated by the size of the field.</param>
     /// <param name="capacity">The capacity/size of the field, if it is a list of DtoSerializables.</param>
-    /// <param name="bitCount">The maxmimum number of bits in a field, assuming the underlying object is of type <see cref="Bits"/>.</param>
-    internal BinaryFieldAttribute(int ordinal, int offset = 0, int capacity = 0, int bitCount = -1)
+    /// <param name="numberOfBits">The maxmimum number of bits in a field, assuming the underlying object is of type <see cref="Bits"/>.</param>
+    internal BinaryFieldAttribute(int ordinal, int offset = 0, int capacity = 0, int numberOfBits = -1)
     {
-        // Ordinals and offsets may not be negative, and bitCount uses -1 to mean no bit limit.
+        // Ordinals and offsets may not be negative, and numberOfBits uses -1 to mean no bit limit.
         if (ordinal < 0)
         {
             throw new ArgumentOutOfRangeException(nameof(ordinal));
@@ -30,14 +30,14 @@ internal class BinaryFieldAttribute : Attribute
         {
             throw new ArgumentOutOfRangeException(nameof(capacity));
         }
-        if (bitCount < 0 && bitCount != -1)
+        if (numberOfBits < 0 && numberOfBits != -1)
         {
-            throw new ArgumentOutOfRangeException(nameof(bitCount));
+            throw new ArgumentOutOfRangeException(nameof(numberOfBits));
         }
         Ordinal = ordinal;
         Offset = offset;
         Capacity = capacity;
-        BitCount = bitCount;
+        BitCount = numberOfBits;
     }
 
     /// <summary>

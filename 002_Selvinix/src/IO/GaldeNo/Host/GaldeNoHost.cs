@@ -208,11 +208,11 @@ namespace Selvinix.IO.GaldeNo.Host
                 // Reads one byte at the stream's position; the position is not advanced, so the
                 // byte is compared at buffer[0].
                 await this.Read(_memStream.GetMemory(1), token).ConfigureAwait(false);
-                if (_buffer.Span[0] == GaldeNoVersion.StartOfHeader)
+                if (_buffer.Span[0] == GaldeNoConstants.StartOfHeader)
                 {
                     // Writing the byte moves the position to 1, so the header read begins after
                     // it.
-                    this._memStream.WriteByte(GaldeNoVersion.StartOfHeader);
+                    this._memStream.WriteByte(GaldeNoConstants.StartOfHeader);
                     return;
                 }
             }
@@ -286,12 +286,8 @@ namespace Selvinix.IO.GaldeNo.Host
 
         private async Task HandleRequest(GaldeNoRequest request)
         {
-            GaldeNoResponse response = new GaldeNoResponse();
-            await _requestPipeline(new GaldeNoContext
-            {
-                Request = request,
-                Response = response,
-            }).ConfigureAwait(false);
+            GaldeNoResponse response = new GaldeNoResponse(request);
+            await _requestPipeline(new GaldeNoContext(Address, request, response)).ConfigureAwait(false);
 
             // The reply is sent only when a handler has set one; broadcasts may get none.
             if (response.HasResponse)

@@ -420,6 +420,32 @@ namespace Selvinix.IO.GaldeNo.Client.Internal
         }
 
         /// <summary>
+        /// Parses the <see cref="_checksum"/> bytes that follow the data payload.
+        /// </summary>
+        private void ParseChecksum(IGaldeNoRequest request)
+        {
+            // The checksum covers every byte before it: the header and the data.
+            var expected = ((ReadOnlyMemory<byte>)_buffer.Slice(0, (int)_memStream.Position)).OnesCompliment16();
+
+            // BinaryReader reads the two checksum bytes little-endian, as the writer wrote them.
+            _checksum = _reader.ReadUInt16();
+
+            if (_checksum != expected)
+            {
+                _logger.LogDebug("Invalid GaldeNo checksum received: {checksum}", _checksum);
+
+                if (request.ValidationFlags.CheckFlag(
+                    ResponseValidationFlags.Checksum))
+                {
+                    throw new GaldeNoException(request, GaldeNoError.InvalidChecksum,
+                        _rm.FormatString("Ex_InvalidChecksum",
+                            expected.ToHexString(),
+                            _checksum.ToHexString()));
+                }
+            }
+        }
+
+        /// <summary>
         /// The elapsed time is measured from the start of ReadPacket, so it includes the header and
         /// body reads.
         /// </summary>

@@ -33,5 +33,9 @@ namespace Selvinix.IO.GaldeNo.Host.Internal
         /// whatever the buffer size.
         /// </summary>
         public ReadOnlyMemory<byte> Data => new Memory<byte>(_buffer, 0, (int)Body.Position);
+        /// <summary>
+        /// True once a handler has written any byte of a reply.
+        /// </summary>
+        internal bool HasResponse => Body.Position > 0;
     }
 }
