@@ -94,7 +94,6 @@ internal class PropertyListField : DtoField
             // _capacity entries, or the index throws.
             list.Add(context.GetValue(_itemType, offset: offsets?[i]));
         }
-        UpdateOffsetsIfListOfBinaryDto();
     }
 
     internal override object GetValue()
