@@ -46,7 +46,13 @@ static int read_until(unsigned char *out, size_t count, long deadline)
     while (have < count) {
         long left = deadline - now_ms();
         struct pollfd pfd = {port, POLLIN, 0};
-        if (left <= 0 || poll(&pfd, 1, (int)left) <= 0)
+        if (left <= 0)
+            return FAILED_READ;
+        /* The host runtime's signals (a garbage collector's, a child's exit) interrupt waits. */
+        int ready = poll(&pfd, 1, (int)left);
+        if (ready < 0 && errno == EINTR)
+            continue;
+        if (ready <= 0)
             return FAILED_READ;
         ssize_t got = read(port, out + have, count - have);
         if (got < 0 && errno == EINTR)
@@ -66,7 +72,10 @@ static int exchange(unsigned char address, unsigned char command, const unsigned
     unsigned char frame[TL50_HEADER + TL50_MAX_DATA + 2];
     size_t n = tl50_frame(frame, address, command, data, len);
     tcflush(port, TCIFLUSH);
-    if (write(port, frame, n) != (ssize_t)n)
+    ssize_t written;
+    while ((written = write(port, frame, n)) < 0 && errno == EINTR)
+        ;
+    if (written != (ssize_t)n)
         return FAILED_WRITE;
 
     long deadline = now_ms() + 1000;
