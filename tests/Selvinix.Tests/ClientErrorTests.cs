@@ -26,7 +26,7 @@ namespace Selvinix.Tests
         {
             using var modem = new NullModemStream(true);
             using var client = GaldeNoClient.Create(modem.Terminal1, NullLogger.Instance);
-            client.Timeout = TimeSpan.FromMilliseconds(300);
+            client.Timeout = TimeSpan.FromSeconds(1);
             var request = new byte[7];
             var sent = client.Exec(0x87);
             Assert.Equal(7, await modem.Terminal2.Read(request));

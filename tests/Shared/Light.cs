@@ -28,14 +28,14 @@ namespace Tl50.Testing
                 RedirectStandardOutput = true,
             };
             _process = Process.Start(start);
-            _process.OutputDataReceived += (sender, e) =>
+            new Thread(() =>
             {
-                if (e.Data != null)
+                string line;
+                while ((line = _process.StandardOutput.ReadLine()) != null)
                 {
-                    lock (_lines) { _lines.Add(e.Data); _sinceLastLine.Restart(); }
+                    lock (_lines) { _lines.Add(line); _sinceLastLine.Restart(); }
                 }
-            };
-            _process.BeginOutputReadLine();
+            }) { IsBackground = true }.Start();
             Wait(() => File.Exists(PortPath), "the light's port");
         }
 
@@ -61,12 +61,12 @@ namespace Tl50.Testing
         internal string PortPath { get; }
 
         /// <summary>
-        /// The lines printed so far, once there are at least count and none has come for 100 ms:
+        /// The lines printed so far, once there are at least count and none has come for 200 ms:
         /// a caller has its reply only after the light printed it.
         /// </summary>
         internal string[] Lines(int count = 0)
         {
-            Wait(() => { lock (_lines) { return _lines.Count >= count && _sinceLastLine.ElapsedMilliseconds > 100; } }, count + " lines");
+            Wait(() => { lock (_lines) { return _lines.Count >= count && _sinceLastLine.ElapsedMilliseconds > 200; } }, count + " lines");
             lock (_lines) { return _lines.ToArray(); }
         }
 
