@@ -40,7 +40,7 @@ namespace Tl50.Testing
         }
 
         /// <summary>stubs/bin, found above the test's output folder.</summary>
-        internal static string StubsBin
+        private static string StubsBin
         {
             get
             {
@@ -61,12 +61,12 @@ namespace Tl50.Testing
         internal string PortPath { get; }
 
         /// <summary>
-        /// The lines printed so far, once there are at least count and none has come for 200 ms:
-        /// a caller has its reply only after the light printed it.
+        /// The lines printed so far, once none has come for 200 ms: a caller has its reply only
+        /// after the light printed it.
         /// </summary>
-        internal string[] Lines(int count = 0)
+        internal string[] Lines()
         {
-            Wait(() => { lock (_lines) { return _lines.Count >= count && _sinceLastLine.ElapsedMilliseconds > 200; } }, count + " lines");
+            Wait(() => { lock (_lines) { return _sinceLastLine.ElapsedMilliseconds > 200; } }, "a quiet light");
             lock (_lines) { return _lines.ToArray(); }
         }
 
