@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -8,34 +7,22 @@ using System.Threading;
 namespace Tl50.Testing
 {
     /// <summary>
-    /// Starts the light stand-in (stubs/bin/tl50-device) on COM3 in a new temporary folder and
-    /// collects the frame lines it prints.
+    /// Starts the light stand-in (stubs/bin/tl50-device) on COM3 in a new temporary folder, its
+    /// frame lines going to a file there: the light has written a frame's lines before it replies.
     /// </summary>
     internal sealed class Light : IDisposable
     {
         private readonly Process _process;
-        private readonly List<string> _lines = new List<string>();
-        private readonly Stopwatch _sinceLastLine = Stopwatch.StartNew();
+        private readonly string _log;
 
         internal Light()
         {
             Folder = Path.Combine(Path.GetTempPath(), "tl50-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
             PortPath = Path.Combine(Folder, "COM3");
-            var start = new ProcessStartInfo(Path.Combine(StubsBin, "tl50-device"), PortPath)
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-            };
-            _process = Process.Start(start);
-            new Thread(() =>
-            {
-                string line;
-                while ((line = _process.StandardOutput.ReadLine()) != null)
-                {
-                    lock (_lines) { _lines.Add(line); _sinceLastLine.Restart(); }
-                }
-            }) { IsBackground = true }.Start();
+            _log = Path.Combine(Folder, "light.log");
+            var command = "exec '" + Path.Combine(StubsBin, "tl50-device") + "' '" + PortPath + "' > '" + _log + "'";
+            _process = Process.Start(new ProcessStartInfo("/bin/sh") { Arguments = "-c \"" + command + "\"", UseShellExecute = false });
             Wait(() => File.Exists(PortPath), "the light's port");
         }
 
@@ -60,14 +47,10 @@ namespace Tl50.Testing
 
         internal string PortPath { get; }
 
-        /// <summary>
-        /// The lines printed so far, once none has come for 200 ms: a caller has its reply only
-        /// after the light printed it.
-        /// </summary>
+        /// <summary>The lines printed so far.</summary>
         internal string[] Lines()
         {
-            Wait(() => { lock (_lines) { return _sinceLastLine.ElapsedMilliseconds > 200; } }, "a quiet light");
-            lock (_lines) { return _lines.ToArray(); }
+            return File.ReadAllLines(_log);
         }
 
         /// <summary>The frames received ("CC DD ...").</summary>
