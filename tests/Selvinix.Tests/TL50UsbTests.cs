@@ -23,8 +23,6 @@ namespace Selvinix.Tests
             _light.Dispose();
         }
 
-        private static string Hex(params int[] bytes) => string.Join(" ", bytes.Select(b => b.ToString("X2")));
-
         [Fact]
         public void Init_OnAMissingPortThrows()
         {
@@ -41,7 +39,7 @@ namespace Selvinix.Tests
                 FlashPattern.Strobe, Color.Green, Intensity.Medium, RotationalDirection.CLockwise));
 
             var data = _light.LastWrite("C1");
-            Assert.Equal(Hex(1, 1, 0, 0, 0, 0, 0, 0, 0, 0x19, 0x2A, 0xA0), Hex(data.Take(12).Select(b => (int)b).ToArray()));
+            Assert.Equal(new byte[] { 1, 1, 0, 0, 0, 0, 0, 0, 0, 0x19, 0x2A, 0xA0 }, data.Take(12));
             Assert.All(data.Skip(12), b => Assert.Equal(0, b));
             Assert.Contains("C7 01", _light.Received());
 
@@ -67,7 +65,7 @@ namespace Selvinix.Tests
 
             var data = _light.LastWrite("C1");
             Assert.Equal(31, data.Length);
-            Assert.Equal(Hex(0x0D, 0x06, 0x00, 0x02), Hex(data.Skip(27).Select(b => (int)b).ToArray()));
+            Assert.Equal(new byte[] { 0x0D, 0x06, 0x00, 0x02 }, data.Skip(27));
         }
 
         [Fact]
@@ -95,7 +93,7 @@ namespace Selvinix.Tests
 
             Assert.Contains("C7 02", _light.Received());
             var data = _light.LastWrite("C1");
-            Assert.Equal(Hex((int)RunAnimation.Chase, 3, 1, 2, 3, 10, 2, 1, 1, 3), Hex(data.Skip(21).Select(b => (int)b).ToArray()));
+            Assert.Equal(new byte[] { (byte)RunAnimation.Chase, 3, 1, 2, 3, 10, 2, 1, 1, 3 }, data.Skip(21));
         }
 
         [Fact]
@@ -107,10 +105,10 @@ namespace Selvinix.Tests
             Assert.Contains("C7 03", _light.Received());
             var parameters = _light.LastWrite("BA");
             Assert.Equal(22, parameters.Length);
-            Assert.Equal(Hex(0xF4, 0x01, 9), Hex(parameters.Take(3).Select(b => (int)b).ToArray()));
+            Assert.Equal(new byte[] { 0xF4, 0x01, 9 }, parameters.Take(3));
             Assert.Equal(1, parameters[21]);
             var state = _light.LastWrite("C1");
-            Assert.Equal(Hex(1, 0, 0x2C, 0x01), Hex(state.Skip(27).Select(b => (int)b).ToArray()));
+            Assert.Equal(new byte[] { 1, 0, 0x2C, 0x01 }, state.Skip(27));
         }
 
         [Fact]
@@ -123,9 +121,9 @@ namespace Selvinix.Tests
             Assert.Contains("92", frames);
             Assert.Contains("C7 00", frames);
             var parameters = _light.LastWrite("B2");
-            Assert.Equal(Hex(4, 0, 0, 0, 0, 0, 0, 11, 0, 0), Hex(parameters.Select(b => (int)b).ToArray()));
+            Assert.Equal(new byte[] { 4, 0, 0, 0, 0, 0, 0, 11, 0, 0 }, parameters);
             var state = _light.LastWrite("C1");
-            Assert.Equal(Hex(2, 0, 1, 0, 4, 0), Hex(state.Skip(25).Select(b => (int)b).ToArray()));
+            Assert.Equal(new byte[] { 2, 0, 1, 0, 4, 0 }, state.Skip(25));
         }
 
         [Fact]
@@ -134,8 +132,8 @@ namespace Selvinix.Tests
             Assert.True(_usb.SetCustomColor1(new CustomColor { Red = 10, Green = 20, Blue = 30 }));
             Assert.True(_usb.SetCustomColor2(new CustomColor { Red = 40 }));
 
-            Assert.Equal(Hex(10, 20, 30), Hex(_light.LastWrite("C4").Select(b => (int)b).ToArray()));
-            Assert.Equal(Hex(40, 0, 0), Hex(_light.LastWrite("C5").Select(b => (int)b).ToArray()));
+            Assert.Equal(new byte[] { 10, 20, 30 }, _light.LastWrite("C4"));
+            Assert.Equal(new byte[] { 40, 0, 0 }, _light.LastWrite("C5"));
         }
 
         [Fact]
@@ -143,7 +141,7 @@ namespace Selvinix.Tests
         {
             Assert.True(_usb.SetCustomIntensity(55));
             Assert.True(_usb.SetCustomFlashRate(25));
-            Assert.Equal(Hex(55, 25, 0, 0), Hex(_light.LastWrite("C6").Select(b => (int)b).ToArray()));
+            Assert.Equal(new byte[] { 55, 25, 0, 0 }, _light.LastWrite("C6"));
 
             var before = _light.Received().Length;
             foreach (var call in new Action[]
