@@ -65,10 +65,13 @@ static int read_until(unsigned char *out, size_t count, long deadline)
 }
 
 /* Sends one frame and reads the whole reply within one second; the reply's data goes to
- * reply (room for TL50_MAX_DATA bytes) and its length to *reply_len. */
+ * reply (room for TL50_MAX_DATA bytes) and its length to *reply_len. FAILED_NO_INIT while no
+ * port is open. */
 static int exchange(unsigned char address, unsigned char command, const unsigned char *data,
                     size_t len, unsigned char *reply, size_t *reply_len)
 {
+    if (port < 0)
+        return FAILED_NO_INIT;
     unsigned char frame[TL50_HEADER + TL50_MAX_DATA + 2];
     size_t n = tl50_frame(frame, address, command, data, len);
     tcflush(port, TCIFLUSH);
@@ -174,11 +177,8 @@ unsigned short GetDllVersion(void)
     return 0x0100;
 }
 
-/* Reads the process data block; FAILED_NO_INIT while no port is open. */
 static int read_process_data(unsigned char *data)
 {
-    if (port < 0)
-        return FAILED_NO_INIT;
     return read_block(0x81, data, PROCESS_DATA_LENGTH);
 }
 
@@ -254,7 +254,7 @@ static int write_custom_color(unsigned char command, unsigned char red, unsigned
                               unsigned char blue)
 {
     const unsigned char data[3] = {red, green, blue};
-    return port < 0 ? FAILED_NO_INIT : write_block(command, data, 3);
+    return write_block(command, data, 3);
 }
 
 int SetCustomColor1(unsigned char red, unsigned char green, unsigned char blue)
@@ -271,8 +271,6 @@ int SetCustomColor2(unsigned char red, unsigned char green, unsigned char blue)
 static int set_other_option(int index, int value)
 {
     unsigned char data[4];
-    if (port < 0)
-        return FAILED_NO_INIT;
     int result = read_block(0x86, data, sizeof data);
     if (result != SUCCESS)
         return result;

@@ -42,7 +42,7 @@ static void print_frame(const char *direction, unsigned char command,
     fflush(stdout);
 }
 
-/* Answers one frame; returns the reply's data length, 0 for no reply. */
+/* Answers one frame; returns the reply's data length. */
 static size_t answer(unsigned char command, const unsigned char *data, size_t len,
                      unsigned char *reply)
 {
