@@ -135,8 +135,9 @@ namespace ExampleUSBTL50
 
             currentStackLight.GenerateCommArray(ref commArray);
             // The text box holds a 1-based segment number and the device call takes it 0-based, so
-            // "1" becomes 0. int.Parse throws on text that is not a whole number.
-            retVal = Form1.SetSegmentAdvanced(int.Parse(SegmentNumberTb.Text)-1, commArray);
+            // "1" becomes 0. Text that is not a whole number is reported as a failed write.
+            int segment;
+            retVal = int.TryParse(SegmentNumberTb.Text, out segment) ? Form1.SetSegmentAdvanced(segment-1, commArray) : (int)Form1.CommReturnValue.FAILED_WRITE;
             // Zero is success. Any other value is a device error code that gets shown to the user.
             if (retVal != 0)
             {

@@ -65,7 +65,7 @@ namespace ExampleUSBTL50
         /// Negative codes are failures. Segment commands return SUCCESS, while Init and InitByPort
         /// return a positive port number on success.
         /// </summary>
-        enum CommReturnValue { SUCCESS = 0, FAILED_PORT_NOT_FOUND = -1, FAILED_PORT_OPEN = -2, FAILED_WRITE = -3, FAILED_READ = -4, FAILED_CHECKSUM = -5, FAIL_WITH_NACK = -6, FAILED_NO_INIT = -7 };
+        internal enum CommReturnValue { SUCCESS = 0, FAILED_PORT_NOT_FOUND = -1, FAILED_PORT_OPEN = -2, FAILED_WRITE = -3, FAILED_READ = -4, FAILED_CHECKSUM = -5, FAIL_WITH_NACK = -6, FAILED_NO_INIT = -7 };
 
 
        [DllImport(_DLL_PATH, CallingConvention = CallingConvention.Cdecl)]
@@ -145,9 +145,10 @@ namespace ExampleUSBTL50
 
         private void SetSegmentOffBtn_Click(object sender, EventArgs e)
         {
-            // The box is 1-based and the library is 0-based, so "1" selects segment 0.
-            int Segment = int.Parse(SegmentNumberTb.Text) - 1;
-            int RetVal = SetSegmentOff(Segment);
+            // The box is 1-based and the library is 0-based, so "1" selects segment 0. Text that is
+            // no number is reported as a failed write, as the library reports a segment out of range.
+            int Segment;
+            int RetVal = int.TryParse(SegmentNumberTb.Text, out Segment) ? SetSegmentOff(Segment - 1) : (int)CommReturnValue.FAILED_WRITE;
             if (RetVal != (int)CommReturnValue.SUCCESS)
             {
                 ShowErrorMessage(RetVal);
@@ -156,11 +157,11 @@ namespace ExampleUSBTL50
 
         private void SteadyColorBtn_Click(object sender, EventArgs e)
         {
-            int Segment = int.Parse(SegmentNumberTb.Text) - 1;
+            int Segment;
             // This relies on _COLORS and ColorType sharing the same order.
             int Color = ColorNumberCombo.SelectedIndex;
 
-            int RetVal = SetSegmentSolid(Segment, Color);
+            int RetVal = int.TryParse(SegmentNumberTb.Text, out Segment) ? SetSegmentSolid(Segment - 1, Color) : (int)CommReturnValue.FAILED_WRITE;
             if (RetVal != (int)CommReturnValue.SUCCESS)
             {
                 ShowErrorMessage(RetVal);
@@ -285,7 +286,9 @@ namespace ExampleUSBTL50
             // Lets Enter confirm the entry.
             prompt.AcceptButton = confirmation;
 
-            return prompt.ShowDialog() == DialogResult.OK ? textBox.Text : "";
+            string Port = prompt.ShowDialog() == DialogResult.OK ? textBox.Text : "";
+            prompt.Dispose();
+            return Port;
         }
 
         private void AdvancedSettingsBtn_Click(object sender, EventArgs e)
@@ -294,6 +297,7 @@ namespace ExampleUSBTL50
             newWindow.StartPosition = FormStartPosition.CenterParent;
             // CenterParent only takes effect because the owner form is passed to ShowDialog.
             newWindow.ShowDialog(this);
+            newWindow.Dispose();
         }
     }
 }

@@ -145,6 +145,10 @@ namespace ExampleUSBTL50.Tests
             Assert.Equal(new byte[] { 0x09, 0x01, 0x00 }, _light.LastWrite("C1").Skip(6).Take(3));
             Click("SetSegmentOffBtn");
             Assert.Equal(new byte[] { 0x09, 0x00, 0x00 }, _light.LastWrite("C1").Skip(6).Take(3));
+
+            Find<TextBox>(_form, "SegmentNumberTb").Text = "";
+            Assert.Equal("Could not write.", MessageOf(() => Click("SteadyColorBtn")));
+            Assert.Equal("Could not write.", MessageOf(() => Click("SetSegmentOffBtn")));
         }
 
         [Fact]
@@ -191,6 +195,13 @@ namespace ExampleUSBTL50.Tests
             var data = _light.LastWrite("C1");
             Assert.Equal(new byte[] { 0x26, 0x55, 0xBC }, data.Skip(12).Take(3));
             Assert.Equal(3, data[30]);
+
+            using (var dialog = new AdvancedOptions())
+            {
+                dialog.Show();
+                Find<TextBox>(dialog, "SegmentNumberTb").Text = "five";
+                Assert.Equal("Could not write.", MessageOf(() => Find<Button>(dialog, "WriteBtn").PerformClick()));
+            }
         }
     }
 }
