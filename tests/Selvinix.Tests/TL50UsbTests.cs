@@ -169,6 +169,13 @@ namespace Selvinix.Tests
             var segment = _usb.GetSegments().LightSegments[0];
             Assert.Equal(SegmentAnimation.Off, segment.Animation);
             Assert.Equal(Color.Green, segment.Color1);
+
+            _usb.FullCommunication = false;
+            Assert.True(_usb.SetSegment(1, SegmentAnimation.Steady, Color.Red));
+            Assert.True(_usb.ResetToFactoryDefaults());
+            Assert.Equal(SegmentAnimation.Off, _usb.GetSegments().LightSegments[1].Animation);
+            Assert.True(_usb.SetSegment(2, SegmentAnimation.Steady, Color.Blue));
+            Assert.Equal("C7 01", _light.Received()[^2]);
         }
 
         [Fact]

@@ -201,10 +201,15 @@ namespace Selvinix.TL50
         // Resets all device settings to their factory default values.
         public bool ResetToFactoryDefaults()
         {
-            // Sends the command code with no data and blocks for the reply; the cached command
-            // objects keep their Valid flags.
+            // Sends the command code with no data and blocks for the reply; every cached command
+            // is then marked invalid, so the next read goes back to the device.
             var t = _client.Exec(58);
             t.Wait();
+            foreach (var cmd in new GaldeNoDto[] { _operationModeCmd, _advancedModeCmd, _runModeCmd, _levelParametersCmd, _levelProcessDataCmd,
+                _simpleProcessDataCmd, _customColor1Cmd, _customColor2Cmd, _otherCustomOptionsCmd }.Concat(_simpleParametersCmds))
+            {
+                cmd.Valid = false;
+            }
 
             return WasResponseAck(t.Result);
         }
@@ -214,16 +219,20 @@ namespace Selvinix.TL50
         #region Private Async Functions
 
         // How we set up hardware and software.
-        private Task OpenComPort(string serialPortName)
+        private async Task OpenComPort(string serialPortName)
         {
-            // Any earlier port is closed before its field is replaced, so calling Init twice does
-            // not leave two open ports.
-            _comPort?.Close();
+            // Any earlier port is closed and disposed before its field is replaced, so calling
+            // Init twice does not leave two open ports.
+            if (_comPort != null)
+            {
+                await _comPort.Close().ConfigureAwait(false);
+                _comPort.Dispose();
+            }
 
             _comPort = new SelvinixSerialPort(serialPortName, BaudRate.Baud19200,
                 Parity.None, StopBits.One, DataBits.Eight);
 
-            return _comPort.Open();
+            await _comPort.Open().ConfigureAwait(false);
         }
 
         // Called in the second part of Init
@@ -359,9 +368,7 @@ namespace Selvinix.TL50
             await readTask.ConfigureAwait(false);
             _advancedModeCmd.Update(settings);
 
-            // The data write starts before the mode reply is awaited. A nacked mode returns early,
-            // but that write has already been sent.
-            var writeTask = WriteAsync(_advancedModeCmd);
+            // The data is written only once the mode change is acked; a nacked mode returns early.
             var response = await modeTask.ConfigureAwait(false);
 
             if (!WasResponseAck(response))
@@ -369,7 +376,7 @@ namespace Selvinix.TL50
                 return response;
             }
 
-            return await writeTask.ConfigureAwait(false);
+            return await WriteAsync(_advancedModeCmd).ConfigureAwait(false);
         }
         private async Task<IGaldeNoResult<ProcessDataAdvancedDto>> GetSegmentsAsync()
         {
@@ -384,7 +391,6 @@ namespace Selvinix.TL50
             await readTask.ConfigureAwait(false);
             _runModeCmd.Update(settings);
 
-            var writeTask = WriteAsync(_runModeCmd);
             var response = await modeTask.ConfigureAwait(false);
 
             if (!WasResponseAck(response))
@@ -392,7 +398,7 @@ namespace Selvinix.TL50
                 return response;
             }
 
-            return await writeTask.ConfigureAwait(false);
+            return await WriteAsync(_runModeCmd).ConfigureAwait(false);
         }
 
         private async Task<IGaldeNoResponse> SetLevelParametersAsync(LevelSettings settings)
@@ -403,7 +409,6 @@ namespace Selvinix.TL50
             await readTask.ConfigureAwait(false);
             _levelParametersCmd.Update(settings);
 
-            var writeTask = WriteAsync(_levelParametersCmd);
             var response = await modeTask.ConfigureAwait(false);
 
             if (!WasResponseAck(response))
@@ -411,7 +416,7 @@ namespace Selvinix.TL50
                 return response;
             }
 
-            return await writeTask.ConfigureAwait(false);
+            return await WriteAsync(_levelParametersCmd).ConfigureAwait(false);
         }
 
         private async Task<IGaldeNoResponse> SetLevelProcessDataAsync(LevelState state)
@@ -440,7 +445,6 @@ namespace Selvinix.TL50
             await readTask.ConfigureAwait(false);
             settingsToUpdate.Update(newSettings);
 
-            var writeTask = WriteAsync(settingsToUpdate);
             var response = await modeTask.ConfigureAwait(false);
 
             if (!WasResponseAck(response))
@@ -448,7 +452,7 @@ namespace Selvinix.TL50
                 return response;
             }
 
-            return await writeTask.ConfigureAwait(false);
+            return await WriteAsync(settingsToUpdate).ConfigureAwait(false);
         }
 
         private async Task<IGaldeNoResponse> SetSimpleProcessDataAsync(AllSimpleStates state)
