@@ -75,9 +75,9 @@ internal sealed class NullModemStream : IDisposable
     {
         IsConnected = false;
         // Completing both channels wakes any pending reads, which then return the bytes read so
-        // far.
-        _dataChannel1.Writer.Complete();
-        _dataChannel2.Writer.Complete();
+        // far. TryComplete makes a second Disconnect a no-op.
+        _dataChannel1.Writer.TryComplete();
+        _dataChannel2.Writer.TryComplete();
     }
 
     /// <summary>
@@ -99,8 +99,9 @@ internal sealed class NullModemStream : IDisposable
         _dataChannel1 = Channel.CreateBounded<byte>(Capacity);
         _dataChannel2 = Channel.CreateBounded<byte>(Capacity);
 
-        oldChannel1.Writer.Complete();
-        oldChannel2.Writer.Complete();
+        // A Disconnect may already have completed them.
+        oldChannel1.Writer.TryComplete();
+        oldChannel2.Writer.TryComplete();
     }
 
     /// <inheritdoc/>

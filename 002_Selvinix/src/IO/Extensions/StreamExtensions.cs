@@ -23,7 +23,7 @@ namespace Selvinix.IO.Extensions
 
         /// <summary>
         /// Loops until the whole buffer is filled, so a short read never returns early; an empty
-        /// buffer returns 0 without reading.
+        /// buffer returns 0 without reading. A stream that ends first throws EndOfStreamException.
         /// </summary>
         internal static async ValueTask<int> ReadAsyncCancellable(this Stream stream, Memory<byte> buffer, CancellationToken cancellationToken = default(CancellationToken))
         {
@@ -40,6 +40,7 @@ namespace Selvinix.IO.Extensions
                         // Wait(token) throws OperationCanceledException on cancellation and
                         // AggregateException if the read faults.
                         readTask.Wait(cancellationToken);
+                        if (readTask.Result == 0) throw new EndOfStreamException();
                         bytesRead += readTask.Result;
                     }
                 }).ConfigureAwait(false);

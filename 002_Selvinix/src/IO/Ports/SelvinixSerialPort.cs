@@ -74,7 +74,11 @@ namespace Selvinix.IO.Ports
         {
             get => Port.PortName;
             // A null name is rejected here rather than left to the underlying port.
-            set => Port.PortName = value ?? throw new ArgumentNullException(nameof(value));
+            set
+            {
+                Port.PortName = value ?? throw new ArgumentNullException(nameof(value));
+                _config.Name = value;
+            }
         }
 
         public BaudRate BaudRate

@@ -19,12 +19,12 @@ namespace Selvinix.IO.GaldeNo.Client.Internal
             _response = response ?? throw new ArgumentNullException(nameof(response));
 
             var resultValue = result ?? throw new ArgumentNullException(nameof(result));
-            Result = resultValue;
 
             // Data is copied to an array before decoding, so the result does not share the
-            // packet's memory.
+            // packet's memory. Result is set after decoding, so a value type keeps what was decoded.
             using var serializer = new BinarySerializer(_response.Data.ToArray(), ByteOrder.LittleEndian);
             resultValue.Deserialize(serializer);
+            Result = resultValue;
         }
 
         internal GaldeNoResult(IGaldeNoResponse response) : this(response, Activator.CreateInstance<T>())

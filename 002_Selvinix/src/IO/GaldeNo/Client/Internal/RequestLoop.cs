@@ -331,9 +331,14 @@ namespace Selvinix.IO.GaldeNo.Client.Internal
             _logger.LogTrace("Disposing RequestLoop...");
 
             // Completing the writer first stops new Sends from queuing. Cancelling then wakes the
-            // loop out of WaitToReadAsync.
+            // loop out of WaitToReadAsync, and the entries still queued are cancelled so that no
+            // caller waits for a request that is never sent.
             _channel.Writer.Complete();
             _cts.Cancel();
+            while (_channel.Reader.TryRead(out var entry))
+            {
+                entry.TrySetCanceled();
+            }
             _ioLoop?.Dispose();
             // The transport is owned by this loop and is disposed with it.
             _transport.Dispose();

@@ -22,7 +22,7 @@ namespace Selvinix.IO.GaldeNo.Client.Internal
     /// +-------+-------+-------+--------+-------------+------+-------+
     /// |  SOH  |  ADR  |  CMD  | Length | Data1...Data|  Data...Length-2 | CSUM |
     /// +-------+-------+-------+--------+-------------+------+-------+
-    /// |  SOH  |  ADR  |  CMD  | Length_msb | Length_lsb | Data1...Data|  Data...Length-2 | CSUM |
+    /// |  SOH  |  ADR  |  CMD  | Length_lsb | Length_msb | Data1...Data|  Data...Length-2 | CSUM |
     /// +-------+-------+-------+------------+------------+-------------+------+-------+
     /// 
     /// 

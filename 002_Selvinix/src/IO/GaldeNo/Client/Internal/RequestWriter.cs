@@ -64,8 +64,8 @@ namespace Selvinix.IO.GaldeNo.Client.Internal
         public async Task WritePacket(IGaldeNoRequest request)
         {
             // The timeout and the request's token are linked, so either one can end the write.
-            var timeoutCts = new CancellationTokenSource(Timeout);
-            var linkedCts = CancellationTokenSource.CreateLinkedTokenSource(
+            using var timeoutCts = new CancellationTokenSource(Timeout);
+            using var linkedCts = CancellationTokenSource.CreateLinkedTokenSource(
                 timeoutCts.Token, request.CancellationToken);
 
             try
