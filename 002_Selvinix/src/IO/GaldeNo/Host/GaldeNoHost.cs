@@ -59,9 +59,9 @@ namespace Selvinix.IO.GaldeNo.Host
         {
             get
             {
-                // Each awaited Completion takes the semaphore and does not release it, so a later
-                // Start waits for that caller.
-                return _hostThread != null ? _semaphore.WaitAsync() : Task.CompletedTask;
+                // Completion takes the semaphore once the loop has let it go and releases it at
+                // once, so a later Start is not kept waiting.
+                return _hostThread != null ? _semaphore.WaitAsync().ContinueWith(_ => _semaphore.Release(), TaskScheduler.Default) : Task.CompletedTask;
             }
         }
 
@@ -210,8 +210,8 @@ namespace Selvinix.IO.GaldeNo.Host
                 await this.Read(_memStream.GetMemory(1), token).ConfigureAwait(false);
                 if (_buffer.Span[0] == GaldeNoConstants.StartOfHeader)
                 {
-                    // Writing the byte moves the position to 1, so the header read begins after
-                    // it.
+                    // Writing the byte moves the position to 1; the header read fills the bytes
+                    // after it.
                     this._memStream.WriteByte(GaldeNoConstants.StartOfHeader);
                     return;
                 }
@@ -220,14 +220,15 @@ namespace Selvinix.IO.GaldeNo.Host
 
         private async Task ReadHeader(IGaldeNoRequest request, CancellationToken token)
         {
-            // GetMemory(HeaderSize) starts at position 1, so Slice(1) reads HeaderSize-2 bytes
-            // instead of HeaderSize-1.
+            // GetMemory(HeaderSize) starts at offset 0, so Slice(1) reads the HeaderSize-1 bytes
+            // after the start byte.
             await this.Read(_memStream.GetMemory(request.HeaderSize).Slice(1), token).ConfigureAwait(false);
         }
 
         private async Task ReadBody(IGaldeNoRequest request, CancellationToken token)
         {
-            await this.Read(_memStream.GetMemory(request.BodySize), token).ConfigureAwait(false);
+            // The body follows the header in the buffer.
+            await this.Read(_memStream.GetMemory(request.HeaderSize + request.BodySize).Slice(request.HeaderSize), token).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -251,6 +252,8 @@ namespace Selvinix.IO.GaldeNo.Host
 
         private bool ParseHeader(GaldeNoRequest request)
         {
+            // The frame is parsed from its start byte at offset 0.
+            _memStream.Position = 0;
             request.StartOfHeader = _reader.ReadByte();
             request.Address = _reader.ReadByte();
 
@@ -280,8 +283,10 @@ namespace Selvinix.IO.GaldeNo.Host
             byte[] requestData = new byte[request.DataLength];
             _reader.Read(requestData);
             request.Data = requestData;
-            // The checksum is stored on the request but not verified here.
+            // The checksum is stored on the request but not verified here; the pipeline checks it
+            // against the frame.
             request.Checksum = _reader.ReadUInt16();
+            request.FrameBuffer = _buffer.Slice(0, request.HeaderSize + request.BodySize);
         }
 
         private async Task HandleRequest(GaldeNoRequest request)
