@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging.Abstractions;
 using Selvinix.Core.Extensions;
@@ -10,7 +12,10 @@ using Xunit;
 
 namespace Selvinix.Tests
 {
-    /// <summary>The client's replies and error paths, with the reply bytes written by the test.</summary>
+    /// <summary>
+    /// The client's replies and error paths, with the reply bytes written by the test, and the
+    /// streams and host that it runs over.
+    /// </summary>
     public class ClientErrorTests
     {
         /// <summary>A reply frame from address, for command 0x87, with the right checksum.</summary>
@@ -62,6 +67,66 @@ namespace Selvinix.Tests
                 var e = await Assert.ThrowsAsync<GaldeNoException>(() => Exchange(reply));
                 Assert.Equal(error, e.Error);
                 Assert.False(string.IsNullOrEmpty(e.Message));
+            }
+        }
+
+        [Fact]
+        public async Task AStreamThatEndsBeforeTheBufferIsFullFailsTheRead()
+        {
+            var stream = new ClrStreamWrapper(new MemoryStream(new byte[1]));
+            using var cts = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+
+            await Assert.ThrowsAsync<EndOfStreamException>(async () => await stream.Read(new byte[2], cts.Token));
+        }
+
+        [Fact]
+        public async Task ANullModemFlushesAndDisconnectsAgainOnceDisconnected()
+        {
+            using var modem = new NullModemStream(true);
+            modem.Disconnect();
+
+            modem.Disconnect();
+            await modem.Terminal1.Flush();
+
+            Assert.False(modem.IsConnected);
+        }
+
+        [Fact]
+        public async Task AHostAwaitedOnceStartsAgainAndAnswersAFrame()
+        {
+            using var modem = new NullModemStream(true);
+            using var host = new IO.GaldeNo.Host.GaldeNoHost(modem.Terminal1);
+            for (var i = 0; i < 2; i++)
+            {
+                host.Start();
+                host.Stop();
+                await host.Completion.WaitAsync(TimeSpan.FromSeconds(5));
+            }
+            host.Start();
+            using var client = GaldeNoClient.Create(modem.Terminal2, NullLogger.Instance);
+            client.Timeout = TimeSpan.FromSeconds(1);
+
+            var e = await Assert.ThrowsAsync<GaldeNoException>(() => client.Exec(0x87));
+
+            Assert.Equal(GaldeNoError.Nack, e.Error);
+            host.Stop();
+        }
+
+        [Fact]
+        public async Task DisposingTheClientCancelsTheRequestsStillQueued()
+        {
+            using var modem = new NullModemStream(true);
+            var client = GaldeNoClient.Create(modem.Terminal1, NullLogger.Instance);
+            client.Timeout = TimeSpan.FromSeconds(1);
+            _ = client.Exec(0x87);
+            var queued = new[] { client.Exec(0x86), client.Exec(0x85) };
+            Assert.Equal(7, await modem.Terminal2.Read(new byte[7]));
+
+            client.Dispose();
+
+            foreach (var request in queued)
+            {
+                await Assert.ThrowsAnyAsync<OperationCanceledException>(() => request.WaitAsync(TimeSpan.FromSeconds(5)));
             }
         }
     }

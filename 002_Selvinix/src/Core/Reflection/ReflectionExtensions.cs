@@ -10,12 +10,12 @@ namespace Selvinix.Core.Reflection
         /// </summary>
         internal static bool HasAttribute<T>(this PropertyInfo info) where T : Attribute
         {
-            return info.GetCustomAttribute<T>() != null;
+            return Attribute.IsDefined(info, typeof(T));
         }
 
         internal static bool HasAttribute<T>(this FieldInfo info) where T : Attribute
         {
-            return info.GetCustomAttribute<T>() != null;
+            return Attribute.IsDefined(info, typeof(T));
         }
     }
 }

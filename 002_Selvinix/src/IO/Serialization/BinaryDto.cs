@@ -93,10 +93,9 @@ internal abstract class BinaryDto : ValueObject, IBinarySerializable
             }
 
             AddField(ulf);
-            // The running offset adds only the field size, not the gap before an explicit offset,
-            // so a later implicit field can start inside that gap and the check above catches it
-            // only if it falls below the running offset.
-            offset += ulf.Size;
+            // The running offset moves to the end of this field, gap before an explicit offset
+            // included, so a later implicit field starts after it.
+            offset = ulf.Offset + ulf.Size;
         }
     }
 
@@ -210,7 +209,7 @@ internal abstract class BinaryDto : ValueObject, IBinarySerializable
 
         // Padding is meant to fill the fixed size: its whole bytes are added as zero bytes and any
         // fraction is added as zero bits.
-        var spareSpace = context.Position - Size;
+        var spareSpace = Size - context.Position;
         var bytes = Convert.ToInt32(Math.Truncate(spareSpace));
         var bits = Bits.ByteCountToBitCount(spareSpace - bytes);
 

@@ -364,6 +364,8 @@ internal sealed class BinarySerializer : ISerializationContext, IDisposable, IDe
             return GetChar();
         else if (type == typeof(byte))
             return GetByte();
+        else if (type == typeof(sbyte))
+            return _reader.ReadSByte();
         else if (type == typeof(short))
             return GetInt16();
         else if (type == typeof(ushort))

@@ -149,6 +149,7 @@ internal class Bits
         }
 
         Value = bits.Value;
+        NumCurrentBits = bits.NumCurrentBits;
     }
 
     #endregion

@@ -154,9 +154,7 @@ internal abstract class DtoField : ValueObject, IComparable
     #endregion
 
     /// <summary>
-    /// Fields sort by offset. The difference is rounded up, so fields less than one byte apart
-    /// after a higher offset compare as greater, and both negative fractions round toward zero to
-    /// give 0.
+    /// Fields sort by offset, bit fields less than one byte apart included.
     /// </summary>
     public int CompareTo(object obj)
     {
@@ -164,8 +162,6 @@ internal abstract class DtoField : ValueObject, IComparable
             throw new ArgumentException("obj is not the same type as this instance.");
 
         var other = (DtoField)obj;
-        // Rounding up turns a gap of 0.25 bytes into 1, and one of -0.25 into 0, which counts as
-        // equal.
-        return Convert.ToInt32(Math.Ceiling(Offset - other.Offset));
+        return Offset.CompareTo(other.Offset);
     }
 }

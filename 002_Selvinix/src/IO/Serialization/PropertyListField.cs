@@ -90,9 +90,9 @@ internal class PropertyListField : DtoField
             // reading carries on and the underlying read fails.
             if (context.RemainingBytes < _itemSize && options.AllowPartial)
                 break;
-            // offsets is null for lists of non-DTO items. For DTO lists it needs at least
-            // _capacity entries, or the index throws.
-            list.Add(context.GetValue(_itemType, offset: offsets?[i]));
+            // offsets is null for lists of non-DTO items. A DTO item that the old list did not
+            // hold is placed by its index after the start of this field.
+            list.Add(context.GetValue(_itemType, offset: offsets == null ? null : i < offsets.Count ? offsets[i] : Offset + i * _itemSize));
         }
     }
 
