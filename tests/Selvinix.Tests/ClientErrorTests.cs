@@ -92,24 +92,21 @@ namespace Selvinix.Tests
         }
 
         [Fact]
-        public async Task AHostAwaitedOnceStartsAgainAndAnswersAFrame()
+        public async Task AHostAnswersAFrameAndAnswersAgainOnceAwaitedAndRestarted()
         {
             using var modem = new NullModemStream(true);
             using var host = new IO.GaldeNo.Host.GaldeNoHost(modem.Terminal1);
-            for (var i = 0; i < 2; i++)
-            {
-                host.Start();
-                host.Stop();
-                await host.Completion.WaitAsync(TimeSpan.FromSeconds(5));
-            }
-            host.Start();
             using var client = GaldeNoClient.Create(modem.Terminal2, NullLogger.Instance);
             client.Timeout = TimeSpan.FromSeconds(1);
 
-            var e = await Assert.ThrowsAsync<GaldeNoException>(() => client.Exec(0x87));
-
-            Assert.Equal(GaldeNoError.Nack, e.Error);
-            host.Stop();
+            for (var i = 0; i < 2; i++)
+            {
+                host.Start();
+                var e = await Assert.ThrowsAsync<GaldeNoException>(() => client.Exec(0x87));
+                Assert.Equal(GaldeNoError.Nack, e.Error);
+                host.Stop();
+                await host.Completion.WaitAsync(TimeSpan.FromSeconds(5));
+            }
         }
 
         [Fact]

@@ -339,7 +339,12 @@ namespace Selvinix.IO.GaldeNo.Client.Internal
             {
                 entry.TrySetCanceled();
             }
-            _ioLoop?.Dispose();
+            // A task that has not yet completed throws when disposed; the loop may still be
+            // starting up around the request in flight.
+            if (_ioLoop is { IsCompleted: true } ioLoop)
+            {
+                ioLoop.Dispose();
+            }
             // The transport is owned by this loop and is disposed with it.
             _transport.Dispose();
         }
