@@ -17,7 +17,7 @@ internal enum Audible { AUDIBLE_OFF, AUDIBLE_STEADY, AUDIBLE_PULSED, AUDIBLE_SOS
 internal enum __scrt_native_startup_state { uninitialized, initializing, initialized }
 
 /// <summary>Holds a GCHandle as a 32-bit int.</summary>
-internal struct c { internal int handle; }
+internal struct HandleHolder { internal int handle; }
 
 [StructLayout(LayoutKind.Sequential, Size = 16)]
 internal struct _GUID { }
@@ -28,12 +28,12 @@ internal unsafe struct _EXCEPTION_POINTERS
     internal void* ContextRecord;
 }
 
-namespace b
+namespace CrtImplementationDetails
 {
     internal enum Progress { NotStarted, Started, Finished }
 
-    /// <summary>Starts with the handle holder that Module1 reads through a c*.</summary>
-    internal struct LanguageSupport { internal c holder; }
+    /// <summary>Starts with the handle holder that Module1 reads through a HandleHolder*.</summary>
+    internal struct LanguageSupport { internal HandleHolder holder; }
 
     internal class ThisModule { }
 }
@@ -42,30 +42,30 @@ internal partial class Module1
 {
     internal static uint __scrt_native_dllmain_reason;
     internal static __scrt_native_startup_state __scrt_current_native_startup_state;
-    internal static bool k, m, q, u;
-    internal static int n;
-    internal static unsafe delegate*<void>* ae;
-    internal static unsafe delegate*<void>* ai;
-    internal static uint af;
+    internal static bool domainFlag, initializedPerProcess, startedNativeRuntime, initializedNative;
+    internal static int userCount;
+    internal static unsafe delegate*<void>* __onexitbegin_m;
+    internal static unsafe delegate*<void>* __onexitend_m;
+    internal static uint __exit_list_size_m;
 
-    internal static bool aq() => false;
-    internal static bool ar() => false;
-    internal static void av() { }
-    internal static unsafe void bj(b.LanguageSupport* support) { }
-    internal static void bm() { }
+    internal static bool HasPerProcess() => false;
+    internal static bool HasNative() => false;
+    internal static void InitializeDefaultDomain() { }
+    internal static unsafe void InitializeModule(CrtImplementationDetails.LanguageSupport* support) { }
+    internal static void UninitializeModule() { }
     internal static void _app_exit_callback() { }
     internal static void _exit_callback() { }
 
     /// <summary>Stores the lock object as a raw GCHandle in lockHandle.</summary>
-    internal static unsafe void bz(object value)
+    internal static unsafe void StoreLockObject(object value)
     {
         lockHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
     }
 
-    internal static object ca() => GetLockHandle();
+    internal static object GetLockObject() => GetLockHandle();
 
     /// <summary>Drops the lock object.</summary>
-    internal static unsafe void cb()
+    internal static unsafe void DropLockObject()
     {
         if (lockHandle != null)
         {

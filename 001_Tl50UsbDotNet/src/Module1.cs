@@ -7,13 +7,13 @@ internal partial class Module1
     /// field's address stays the same for the life of the app domain.
     /// </summary>
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static b.Progress progressStage1;
+    internal static CrtImplementationDetails.Progress progressStage1;
 
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal static int uninitializeStarted;
 
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static b.Progress progressStage2;
+    internal static CrtImplementationDetails.Progress progressStage2;
 
     /// <summary>
     /// Nonzero once the module has initialized; DomainUnload does nothing while this is zero.
@@ -22,13 +22,13 @@ internal partial class Module1
     internal static int isInitialized;
 
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static b.Progress progressStage3;
+    internal static CrtImplementationDetails.Progress progressStage3;
 
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal static bool startupFlag;
 
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static b.Progress progressStage4;
+    internal static CrtImplementationDetails.Progress progressStage4;
 
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal static unsafe delegate*<void>* __onexitend_app_domain;
@@ -175,22 +175,22 @@ internal partial class Module1
     /// </summary>
     internal static void ThrowNestedModuleLoadException(System.Exception innerException, System.Exception nestedException)
     {
-        throw new b.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
 
     internal static void ThrowModuleLoadException(string errorMessage)
     {
-        throw new b.ModuleLoadException(errorMessage);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
     }
 
     internal static void ThrowModuleLoadException(string errorMessage, System.Exception innerException)
     {
-        throw new b.ModuleLoadException(errorMessage, innerException);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
     }
 
     internal static void RegisterModuleUninitializer(System.EventHandler handler)
     {
-        b.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+        CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
 
     /// <summary>
@@ -235,9 +235,9 @@ internal partial class Module1
     internal static bool IsStartupNeeded()
     {
         int needed;
-        // Startup is needed when aq() holds and m is false, or when ar() holds, u is false and the
-        // native startup state is still 0.
-        if (aq() && !m || ar() && !u && (int)__scrt_current_native_startup_state == 0)
+        // Startup is needed when HasPerProcess() holds and initializedPerProcess is false, or when
+        // HasNative() holds, initializedNative is false and the native startup state is still 0.
+        if (HasPerProcess() && !initializedPerProcess || HasNative() && !initializedNative && (int)__scrt_current_native_startup_state == 0)
         {
             needed = 1;
         }
@@ -251,7 +251,7 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool IsDomainFlagSet()
     {
-        return k;
+        return domainFlag;
     }
 
     internal static void ResetInitialized()
@@ -271,38 +271,38 @@ internal partial class Module1
 
     internal static void ResetProgressStage4()
     {
-        progressStage4 = (b.Progress)0;
+        progressStage4 = (CrtImplementationDetails.Progress)0;
     }
 
     internal static void ResetProgressStage3()
     {
-        progressStage3 = (b.Progress)0;
+        progressStage3 = (CrtImplementationDetails.Progress)0;
     }
 
     internal static void ResetProgressStage1()
     {
-        progressStage1 = (b.Progress)0;
+        progressStage1 = (CrtImplementationDetails.Progress)0;
     }
 
     internal static void ResetProgressStage2()
     {
-        progressStage2 = (b.Progress)0;
+        progressStage2 = (CrtImplementationDetails.Progress)0;
     }
     
     [System.Security.SecuritySafeCritical()]
-    internal static unsafe void InitializeDefaultAppDomain(b.LanguageSupport* support)
+    internal static unsafe void InitializeDefaultAppDomain(CrtImplementationDetails.LanguageSupport* support)
     {
         // The handle message is set before the step runs, so a failure reports which step it was
         // in.
-        SetHandleString((c*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        av();
+        SetHandleString((HandleHolder*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        InitializeDefaultDomain();
     }
 
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Security.SecurityCritical()]
-    internal static unsafe void RegisterUnloadEvents(b.LanguageSupport* support)
+    internal static unsafe void RegisterUnloadEvents(CrtImplementationDetails.LanguageSupport* support)
     {
-        SetHandleString((c*)support, "The C++ module failed to load during registration for the unload events.\n");
+        SetHandleString((HandleHolder*)support, "The C++ module failed to load during registration for the unload events.\n");
         RegisterModuleUninitializer(new System.EventHandler(DomainUnload));
     }
 
@@ -316,16 +316,16 @@ internal partial class Module1
     internal static unsafe int ExitCallback(void* cookie)
     {
         // Exit callbacks run first; after that the flags are cleared, and the C runtime exit runs
-        // only if q was set.
+        // only if startedNativeRuntime was set.
         _exit_callback();
-        m = false;
-        if (q)
+        initializedPerProcess = false;
+        if (startedNativeRuntime)
         {
             _cexit();
             __scrt_current_native_startup_state = (__scrt_native_startup_state)0;
-            q = false;
+            startedNativeRuntime = false;
         }
-        u = false;
+        initializedNative = false;
         return 0;
     }
 
@@ -338,13 +338,13 @@ internal partial class Module1
         // DomainUnload and ProcessExit both fire.
         if (isInitialized != 0 && System.Threading.Interlocked.Exchange(ref uninitializeStarted, 1) == 0)
         {
-            // Only the last user of n reaches bm(); every caller still runs its own app exit
-            // callbacks.
-            bool lastUser = System.Threading.Interlocked.Decrement(ref n) == 0;
+            // Only the last user reaches UninitializeModule(); every caller still runs its own app
+            // exit callbacks.
+            bool lastUser = System.Threading.Interlocked.Decrement(ref userCount) == 0;
             RunAppExitCallback();
             if ((byte)(lastUser ? 1 : 0) != 0)
             {
-                bm();
+                UninitializeModule();
             }
         }
     }
@@ -352,17 +352,17 @@ internal partial class Module1
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Security.SecurityCritical()]
     [System.Runtime.ConstrainedExecution.ReliabilityContractAttribute(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
-    internal static unsafe void CleanupAfterFailure(b.LanguageSupport* support, System.Exception innerException)
+    internal static unsafe void CleanupAfterFailure(CrtImplementationDetails.LanguageSupport* support, System.Exception innerException)
     {
         try
         {
             // Undoes the increment made in InitializeLanguageSupport; any failure here is wrapped
             // so the first error is not lost.
-            bool lastUser = (byte)(System.Threading.Interlocked.Decrement(ref n) == 0 ? 1 : 0) != 0;
+            bool lastUser = (byte)(System.Threading.Interlocked.Decrement(ref userCount) == 0 ? 1 : 0) != 0;
             RunAppExitCallback();
             if (lastUser)
             {
-                bm();
+                UninitializeModule();
             }
         }
         catch (System.Exception nestedException)
@@ -376,28 +376,28 @@ internal partial class Module1
     }
 
     [System.Security.SecurityCritical()]
-    internal static unsafe b.LanguageSupport* ConstructLanguageSupport(b.LanguageSupport* support)
+    internal static unsafe CrtImplementationDetails.LanguageSupport* ConstructLanguageSupport(CrtImplementationDetails.LanguageSupport* support)
     {
-        AllocateHandle((c*)support);
+        AllocateHandle((HandleHolder*)support);
         return support;
     }
 
     [System.Security.SecurityCritical()]
-    internal static unsafe void DestructLanguageSupport(b.LanguageSupport* support)
+    internal static unsafe void DestructLanguageSupport(CrtImplementationDetails.LanguageSupport* support)
     {
-        FreeHandle((c*)support);
+        FreeHandle((HandleHolder*)support);
     }
 
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Security.SecurityCritical()]
     [System.Runtime.ConstrainedExecution.ReliabilityContractAttribute(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
-    internal static unsafe void InitializeLanguageSupport(b.LanguageSupport* support)
+    internal static unsafe void InitializeLanguageSupport(CrtImplementationDetails.LanguageSupport* support)
     {
         bool counted = false;
         System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
-            SetHandleString((c*)support, "The C++ module failed to load.\n");
+            SetHandleString((HandleHolder*)support, "The C++ module failed to load.\n");
             // The increment sits in a finally block of a constrained region, so a thread abort
             // cannot fall between the increment and setting counted.
             System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
@@ -406,23 +406,23 @@ internal partial class Module1
             }
             finally
             {
-                System.Threading.Interlocked.Increment(ref n);
+                System.Threading.Interlocked.Increment(ref userCount);
                 counted = true;
             }
 
-            bj(support);
+            InitializeModule(support);
         }
         catch (System.Exception exception)
         {
-            // Cleanup runs only when n was really incremented, so the count never drops below its
-            // true value.
+            // Cleanup runs only when userCount was really incremented, so the count never drops
+            // below its true value.
             if (counted)
             {
                 CleanupAfterFailure(support, exception);
             }
             // The message is whatever step last wrote to the handle, which names the stage that
             // failed.
-            ThrowModuleLoadException(GetHandleString((c*)support), exception);
+            ThrowModuleLoadException(GetHandleString((HandleHolder*)support), exception);
         }
         catch
         {
@@ -430,12 +430,12 @@ internal partial class Module1
             {
                 CleanupAfterFailure(support, null);
             }
-            ThrowModuleLoadException(GetHandleString((c*)support), null);
+            ThrowModuleLoadException(GetHandleString((HandleHolder*)support), null);
         }
     }
 
     [System.Security.SecuritySafeCritical()]
-    internal static unsafe string GetHandleString(c* holder)
+    internal static unsafe string GetHandleString(HandleHolder* holder)
     {
         // The holder keeps a GCHandle as a 32-bit int, so this layout only works where IntPtr
         // holds 32 bits.
@@ -446,7 +446,7 @@ internal partial class Module1
     
     [System.Security.SecurityCritical()]
     [System.Diagnostics.DebuggerStepThrough()]
-    internal static unsafe c* SetHandleString(c* holder, string value)
+    internal static unsafe HandleHolder* SetHandleString(HandleHolder* holder, string value)
     {
         nint pointer = new System.IntPtr(*(int*)holder);
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)pointer;
@@ -456,7 +456,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Security.SecurityCritical()]
-    internal static unsafe void FreeHandle(c* holder)
+    internal static unsafe void FreeHandle(HandleHolder* holder)
     {
         nint pointer = new System.IntPtr(*(int*)holder);
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)pointer;
@@ -467,7 +467,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Security.SecuritySafeCritical()]
-    internal static unsafe c* AllocateHandle(c* holder)
+    internal static unsafe HandleHolder* AllocateHandle(HandleHolder* holder)
     {
         // Allocates an empty handle; SetHandleString fills in its target later.
         System.IntPtr pointer = (nint)System.Runtime.InteropServices.GCHandle.Alloc((object)null);
@@ -491,9 +491,9 @@ internal partial class Module1
     [System.Security.SecurityCritical()]
     internal static unsafe void SetLockObject(System.Object value)
     {
-        // Clears the old handle value before bz stores the new object.
+        // Clears the old handle value before StoreLockObject stores the new object.
         lockHandle = null;
-        bz(value);
+        StoreLockObject(value);
     }
     
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -502,7 +502,7 @@ internal partial class Module1
     internal static bool HasLock()
     {
         int present;
-        if (ca() == null)
+        if (GetLockObject() == null)
         {
             present = 0;
         }
@@ -531,12 +531,12 @@ internal partial class Module1
     [System.Security.SecurityCritical()]
     internal static void RemoveLockRef()
     {
-        // When the count reaches 0, cb() drops the lock; calling this with no matching AddLockRef
-        // makes the count negative.
+        // When the count reaches 0, DropLockObject() drops the lock; calling this with no matching
+        // AddLockRef makes the count negative.
         lockRefCount = lockRefCount - 1;
         if (lockRefCount == 0)
         {
-            cb();
+            DropLockObject();
         }
     }
 
@@ -569,9 +569,9 @@ internal partial class Module1
             // 128 bytes gives room for 32 four-byte function pointers; the start is stored encoded
             // and the end starts equal to it.
             System.IntPtr memory = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
-            ae = (delegate*<void>*)EncodePointer(memory.ToPointer());
-            ai = ae;
-            af = 32u;
+            __onexitbegin_m = (delegate*<void>*)EncodePointer(memory.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size_m = 32u;
             result = 1;
         }
         return result;
@@ -596,7 +596,7 @@ internal partial class Module1
     [System.Diagnostics.DebuggerStepThrough()]
     internal static System.ModuleHandle GetThisModuleHandle()
     {
-        return typeof(b.ThisModule).Module.ModuleHandle;
+        return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
 
     [System.Diagnostics.DebuggerStepThrough()]

@@ -4,7 +4,7 @@ using System.Runtime.ConstrainedExecution;
 using System.Security;
 using System.Threading;
 using System;
-namespace b
+namespace CrtImplementationDetails
 {
     /// <summary>
     /// Handlers are kept on a stack, so SingletonDomainUnload runs them newest first.
