@@ -175,7 +175,7 @@ internal partial class Module1
     /// </summary>
     internal static void ThrowNestedModuleLoadException(System.Exception innerException, System.Exception nestedException)
     {
-        throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException(CrtImplementationDetails.ModuleLoadException.Nested, innerException, nestedException);
     }
 
     internal static void ThrowModuleLoadException(string errorMessage)
@@ -200,25 +200,15 @@ internal partial class Module1
     [System.Security.SecuritySafeCritical()]
     internal static unsafe System.Guid ToGuid(_GUID* guid)
     {
-        System.Guid result = new System.Guid((uint)(*(int*)guid), *(ushort*)((nint)guid + 4), *(ushort*)((nint)guid + 6), *(byte*)((nint)guid + 8), *(byte*)((nint)guid + 9), *(byte*)((nint)guid + 10), *(byte*)((nint)guid + 11), *(byte*)((nint)guid + 12), *(byte*)((nint)guid + 13), *(byte*)((nint)guid + 14), *(byte*)((nint)guid + 15));
-        return result;
+        return new System.Guid((uint)(*(int*)guid), *(ushort*)((nint)guid + 4), *(ushort*)((nint)guid + 6), *(byte*)((nint)guid + 8), *(byte*)((nint)guid + 9), *(byte*)((nint)guid + 10), *(byte*)((nint)guid + 11), *(byte*)((nint)guid + 12), *(byte*)((nint)guid + 13), *(byte*)((nint)guid + 14), *(byte*)((nint)guid + 15));
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool __scrt_is_safe_for_managed_code()
     {
-        int safe;
         // Returns true only when __scrt_native_dllmain_reason is greater than 1, so reasons 0 and
         // 1 give false.
-        if (__scrt_native_dllmain_reason > 1u)
-        {
-            safe = 1;
-        }
-        else
-        {
-            safe = 0;
-        }
-        return (byte)safe != 0;
+        return __scrt_native_dllmain_reason > 1u;
     }
 
     [System.Security.SecuritySafeCritical()]
@@ -226,7 +216,7 @@ internal partial class Module1
     {
         // The call does nothing useful; the method only returns 0 for a callback that needs an int
         // result.
-        System.GC.KeepAlive((object)int.MaxValue);
+        System.GC.KeepAlive(int.MaxValue);
         return 0;
     }
 
@@ -234,18 +224,9 @@ internal partial class Module1
     [System.Security.SecuritySafeCritical()]
     internal static bool IsStartupNeeded()
     {
-        int needed;
         // Startup is needed when HasPerProcess() holds and initializedPerProcess is false, or when
         // HasNative() holds, initializedNative is false and the native startup state is still 0.
-        if (HasPerProcess() && !initializedPerProcess || HasNative() && !initializedNative && (int)__scrt_current_native_startup_state == 0)
-        {
-            needed = 1;
-        }
-        else
-        {
-            needed = 0;
-        }
-        return (byte)needed != 0;
+        return HasPerProcess() && !initializedPerProcess || HasNative() && !initializedNative && (int)__scrt_current_native_startup_state == 0;
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -342,7 +323,7 @@ internal partial class Module1
             // exit callbacks.
             bool lastUser = System.Threading.Interlocked.Decrement(ref userCount) == 0;
             RunAppExitCallback();
-            if ((byte)(lastUser ? 1 : 0) != 0)
+            if (lastUser)
             {
                 UninitializeModule();
             }
@@ -358,7 +339,7 @@ internal partial class Module1
         {
             // Undoes the increment made in InitializeLanguageSupport; any failure here is wrapped
             // so the first error is not lost.
-            bool lastUser = (byte)(System.Threading.Interlocked.Decrement(ref userCount) == 0 ? 1 : 0) != 0;
+            bool lastUser = System.Threading.Interlocked.Decrement(ref userCount) == 0;
             RunAppExitCallback();
             if (lastUser)
             {
@@ -450,7 +431,7 @@ internal partial class Module1
     {
         nint pointer = new System.IntPtr(*(int*)holder);
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)pointer;
-        handle.Target = (object)value;
+        handle.Target = value;
         return holder;
     }
 
@@ -470,7 +451,7 @@ internal partial class Module1
     internal static unsafe HandleHolder* AllocateHandle(HandleHolder* holder)
     {
         // Allocates an empty handle; SetHandleString fills in its target later.
-        System.IntPtr pointer = (nint)System.Runtime.InteropServices.GCHandle.Alloc((object)null);
+        System.IntPtr pointer = (nint)System.Runtime.InteropServices.GCHandle.Alloc(null);
         *(int*)holder = pointer.ToInt32();
         return holder;
     }
@@ -482,7 +463,7 @@ internal partial class Module1
         if (lockHandle != null)
         {
             nint pointer = new System.IntPtr(lockHandle);
-            return (System.ValueType)System.Runtime.InteropServices.GCHandle.FromIntPtr(pointer);
+            return System.Runtime.InteropServices.GCHandle.FromIntPtr(pointer);
         }
         return null;
     }
@@ -501,16 +482,7 @@ internal partial class Module1
     [System.Security.SecurityCritical()]
     internal static bool HasLock()
     {
-        int present;
-        if (GetLockObject() == null)
-        {
-            present = 0;
-        }
-        else
-        {
-            present = 1;
-        }
-        return (byte)present != 0;
+        return GetLockObject() != null;
     }
 
     [System.Diagnostics.DebuggerStepThrough()]
@@ -560,11 +532,10 @@ internal partial class Module1
     [System.Security.SecurityCritical()]
     internal static unsafe int _initatexit_m()
     {
-        bool expected = true;
         int result = 0;
         // The list is set up only when the lock object exists; otherwise 0 is returned and nothing
         // is allocated.
-        if (EnterLock() == expected)
+        if (EnterLock())
         {
             // 128 bytes gives room for 32 four-byte function pointers; the start is stored encoded
             // and the end starts equal to it.
@@ -581,8 +552,7 @@ internal partial class Module1
     [System.Security.SecurityCritical()]
     internal static unsafe int _initatexit_app_domain()
     {
-        bool expected = true;
-        if (EnterLock() == expected)
+        if (EnterLock())
         {
             System.IntPtr memory = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
             __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(memory.ToPointer());

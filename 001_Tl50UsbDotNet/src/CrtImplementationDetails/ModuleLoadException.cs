@@ -45,11 +45,9 @@ namespace CrtImplementationDetails
         protected ModuleLoadExceptionHandlerException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Type type = typeof(Exception);
-            string s = "NestedException";
             // Reads back the value stored by GetObjectData under the same key, so the two key
             // strings must match.
-            NestedException = (Exception)info.GetValue(s, type);
+            NestedException = (Exception)info.GetValue("NestedException", typeof(Exception));
         }
 
         public ModuleLoadExceptionHandlerException(string message, Exception innerException, Exception nestedException)
@@ -66,7 +64,6 @@ namespace CrtImplementationDetails
 
         public override string ToString()
         {
-            object[] args;
             string nestedString, innerString;
 
             if (InnerException != null)
@@ -79,41 +76,15 @@ namespace CrtImplementationDetails
             else
                 nestedString = string.Empty;
 
-            args = new object[4];
-
-            Type type;
-            type = GetType();
-            args[0] = type;
-            string string1;
-            if (Message != null)
-                string1 = Message;
-            else
-                string1 = string.Empty;
-            args[1] = string1;
-            string string2;
-            if (innerString != null)
-                string2 = innerString;
-            else
-                string2 = string.Empty;
-            args[2] = string2;
-            string string3;
-            if (nestedString != null)
-                string3 = nestedString;
-            else
-                string3 = string.Empty;
-            args[3] = string3;
-
-            return string.Format(formatString, args);
+            return string.Format(formatString, GetType(), Message ?? string.Empty, innerString ?? string.Empty, nestedString ?? string.Empty);
         }
 
         [SecurityCritical]
         public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             base.GetObjectData(info, context);
-            Type type = typeof(Exception);
-            Exception exception = nestedException;
             // Stored under the key the serialization constructor reads; it may be null.
-            info.AddValue("NestedException", exception, type);
+            info.AddValue("NestedException", nestedException, typeof(Exception));
         }
     }
 }

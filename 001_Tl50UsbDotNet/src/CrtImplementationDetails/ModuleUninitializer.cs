@@ -18,12 +18,12 @@ namespace CrtImplementationDetails
         [SecuritySafeCritical]
         internal void AddHandler(EventHandler handler)
         {
-            var flag = false;
+            var lockTaken = false;
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
                 RuntimeHelpers.PrepareConstrainedRegions();
-                Monitor.Enter(@lock, ref flag);
+                Monitor.Enter(@lock, ref lockTaken);
                 // The handler is prepared when it is added, so it can run inside the unload path
                 // without needing to compile first.
                 RuntimeHelpers.PrepareDelegate(handler);
@@ -31,7 +31,7 @@ namespace CrtImplementationDetails
             }
             finally
             {
-                if (flag)
+                if (lockTaken)
                 {
                     Monitor.Exit(@lock);
                 }
@@ -60,14 +60,14 @@ namespace CrtImplementationDetails
         [SecurityCritical]
         void SingletonDomainUnload(object source, EventArgs arguments)
         {
-            bool flag = false;
+            bool lockTaken = false;
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
                 RuntimeHelpers.PrepareConstrainedRegions();
                 // The lock is held for the whole walk, so a handler that calls AddHandler runs on
                 // the same thread and can re-enter the lock.
-                Monitor.Enter(@lock, ref flag);
+                Monitor.Enter(@lock, ref lockTaken);
                 IEnumerator enumerator = GetEnumerator();
                 try
                 {
@@ -80,13 +80,13 @@ namespace CrtImplementationDetails
                 {
                     if (enumerator is IDisposable disposable)
                     {
-                        ((IDisposable)enumerator).Dispose();
+                        disposable.Dispose();
                     }
                 }
             }
             finally
             {
-                if (flag)
+                if (lockTaken)
                 {
                     Monitor.Exit(@lock);
                 }

@@ -113,7 +113,7 @@ namespace Tl50UsbDotNet
         }
 
         /// <summary>
-        /// Sets a custom speed in deci-herts
+        /// Sets a custom speed in deci-hertz
         /// </summary>
         public CommReturnValue SetCustomSpeed(int dHz)
         {
