@@ -25,9 +25,9 @@ namespace Selvinix.TL50
         /// </summary>
         [BinaryField(0
             , 0
-            , 10
+            , AllSegmentSettings.MaxNumberOfLightSegments
             , -1)]
-        internal List<SegmentSettingsDto> LightSegments { get; set; } = new List<SegmentSettingsDto>(Utilities.InitializeArray<SegmentSettingsDto>(10));
+        internal List<SegmentSettingsDto> LightSegments { get; set; } = new List<SegmentSettingsDto>(Utilities.InitializeArray<SegmentSettingsDto>(AllSegmentSettings.MaxNumberOfLightSegments));
 
         [BinaryField(1
             , 0

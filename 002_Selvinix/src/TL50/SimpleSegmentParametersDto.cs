@@ -20,9 +20,9 @@ namespace Selvinix.TL50
         {
             // Since byte is unsigned, only the upper bound can fail; the check runs after the base
             // constructor has already taken the pair.
-            if (segementNumber < 0 || segementNumber >= 10)
+            if (segementNumber < 0 || segementNumber >= AllSegmentSettings.MaxNumberOfLightSegments)
             {
-                throw new IndexOutOfRangeException($"Please enter a 0-based index, 0 through {10 - 1}.");
+                throw new IndexOutOfRangeException($"Please enter a 0-based index, 0 through {AllSegmentSettings.MaxNumberOfLightSegments - 1}.");
             }
         }
 
@@ -93,9 +93,9 @@ namespace Selvinix.TL50
 
         internal static List<SimpleSegmentParametersDto> CreateDtos()
         {
-            // The capacity of 10 also sets the loop bound, so the list holds segments 0 through 9
+            // The capacity of ten also sets the loop bound, so the list holds segments 0 through 9
             // in order.
-            var dtos = new List<SimpleSegmentParametersDto>(10);
+            var dtos = new List<SimpleSegmentParametersDto>(AllSegmentSettings.MaxNumberOfLightSegments);
 
             foreach (int index in Enumerable.Range(0, dtos.Capacity))
             {

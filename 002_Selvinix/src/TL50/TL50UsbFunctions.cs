@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging.Abstractions;
+using Selvinix.IO.GaldeNo.Abstractions;
 using Selvinix.IO.GaldeNo.Client;
 using Selvinix.IO.GaldeNo.Client.Extensions;
 using Selvinix.IO.Ports;
@@ -300,7 +301,7 @@ namespace Selvinix.TL50
         {
             // Only the first data byte is checked; an empty payload throws instead of returning
             // false.
-            return response.Data.ToArray()[0] == 6; // 6 is ack
+            return response.Data.ToArray()[0] == GaldeNoConstants.SerialAck;
         }
         #endregion
 
@@ -337,7 +338,7 @@ namespace Selvinix.TL50
         private async Task<IGaldeNoResponse> SetSegmentAync(int segmentNumber, SegmentAnimation? a, Color? c1, Intensity? i1, Speed? s, FlashPattern? p, Color? c2, Intensity? i2, RotationalDirection? d)
         {
             // Ten segments, 0 to 9; 10 or -1 throws before anything is sent.
-            if(segmentNumber < 0 || segmentNumber >= 10)
+            if(segmentNumber < 0 || segmentNumber >= AllSegmentSettings.MaxNumberOfLightSegments)
             {
                 throw new IndexOutOfRangeException("Please use a 0-based segment number, 0 through 9.");
             }
@@ -431,7 +432,7 @@ namespace Selvinix.TL50
 
         private async Task<IGaldeNoResponse> SetSimpleParametersAsync(int segmentNumber, SimpleIndicationSettings newSettings)
         {
-            if (segmentNumber < 0 || segmentNumber >= 10)
+            if (segmentNumber < 0 || segmentNumber >= AllSegmentSettings.MaxNumberOfLightSegments)
             {
                 throw new IndexOutOfRangeException("Please use a 0-based segment number, 0 through 9.");
             }

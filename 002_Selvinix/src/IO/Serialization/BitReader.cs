@@ -13,7 +13,7 @@ internal class BitReader : BinaryReader
     /// <summary>
     /// A temporary buffer to store bits retrieved from the stream. Has an initial size of 8 bits.
     /// </summary>
-    private readonly Bits _cachedByte = new Bits(8);
+    private readonly Bits _cachedByte = new Bits(Bits.BITS_PER_BYTE);
 
     internal BitReader(Stream stream) : base(stream) { }
 

@@ -75,7 +75,7 @@ internal abstract class DtoField : ValueObject, IComparable
         {
             // For a bit field the exact bit count overrides the size passed in, for example 3 bits
             // giving 0.375 bytes.
-            Size = sizeInBits / 8d;
+            Size = sizeInBits / Bits.BITS_PER_BYTE_D;
             BitSize = sizeInBits;
             IsBitField = true;
         }

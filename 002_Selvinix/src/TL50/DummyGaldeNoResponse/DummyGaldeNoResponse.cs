@@ -68,7 +68,7 @@ namespace Selvinix.TL50.DummyGaldeNoResponse
         byte IGaldeNoPacket.StartOfHeader { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         GaldeNoAddress IGaldeNoPacket.Address { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         int IGaldeNoPacket.Command { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        ReadOnlyMemory<byte> IGaldeNoPacket.Data { get => new ReadOnlyMemory<byte>(new byte[2] { 6, 0 }); set => throw new NotImplementedException(); }
+        ReadOnlyMemory<byte> IGaldeNoPacket.Data { get => new ReadOnlyMemory<byte>(new byte[2] { GaldeNoConstants.SerialAck, 0 }); set => throw new NotImplementedException(); }
         ushort IGaldeNoPacket.Checksum { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
     }
 

@@ -41,16 +41,15 @@ namespace Selvinix.IO.GaldeNo.Abstractions
         #region Public properties
 
         /// <summary>
-        /// These factories return a new instance on each call; their values match the constants
-        /// below (0x41 = 65, 0x3A = 58, 0x2A = 42, 0x40 = 64).
+        /// These factories return a new instance on each call.
         /// </summary>
-        internal static GaldeNoAddress Default { get { return new GaldeNoAddress(0x41); } }
+        internal static GaldeNoAddress Default { get { return new GaldeNoAddress(MinAppAddress); } }
 
-        internal static GaldeNoAddress DefaultAux { get { return new GaldeNoAddress(0x3A); } }
+        internal static GaldeNoAddress DefaultAux { get { return new GaldeNoAddress(MinAuxAddress); } }
 
-        internal static GaldeNoAddress Broadcast { get { return new GaldeNoAddress(0x2A); } }
+        internal static GaldeNoAddress Broadcast { get { return new GaldeNoAddress(BroadcastAddress); } }
 
-        internal static GaldeNoAddress Bootloader { get { return new GaldeNoAddress(0x40); } }
+        internal static GaldeNoAddress Bootloader { get { return new GaldeNoAddress(BootloaderAddress); } }
 
         internal byte Value { get; }
 

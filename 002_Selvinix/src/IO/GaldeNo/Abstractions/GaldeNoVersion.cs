@@ -28,7 +28,7 @@ namespace Selvinix.IO.GaldeNo.Abstractions
         /// The body is the data plus two further bytes, so V1 gives 255 + 2 = 257 and V1's packet
         /// is 4 + 257 = 261.
         /// </summary>
-        internal int MaxBodySize { get { return MaxDataSize + 2; } }
+        internal int MaxBodySize { get { return MaxDataSize + GaldeNoConstants.ChecksumSize; } }
 
         internal int MaxPacketSize { get { return HeaderSize + MaxBodySize; } }
 

@@ -266,7 +266,7 @@ namespace Selvinix.IO.GaldeNo.Host
             request.Command = _reader.ReadByte();
             request.DataLength = request.Version == GaldeNoVersion.V1 ? _reader.ReadByte() : _reader.ReadUInt16();
             // Two more bytes for the 16-bit checksum, e.g. DataLength 4 gives a body of 6 bytes.
-            request.BodySize = request.DataLength + 2;
+            request.BodySize = request.DataLength + GaldeNoConstants.ChecksumSize;
 
             // Oversized frames are refused before ReadBody could overrun the shared buffer.
             if (_memStream.Position + request.BodySize > _buffer.Length)

@@ -33,7 +33,7 @@ internal static class SerializationExtensions
             || type == typeof(double))
             return 8;
         else if (bitCount >= 0)
-            return ((double)bitCount) / 8;
+            return bitCount / Bits.BITS_PER_BYTE_D;
         else if (type.IsEnum)
             return Enum.GetUnderlyingType(type).GetByteSize();
         else if (IsSameOrSubclass(typeof(BinaryDto), type))

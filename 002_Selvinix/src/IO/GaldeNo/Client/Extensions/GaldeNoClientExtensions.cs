@@ -253,7 +253,7 @@ namespace Selvinix.IO.GaldeNo.Client.Extensions
             // device address are accepted.
             return client.Exec(
                 GaldeNoAddress.Broadcast,
-                (byte)0x3E,
+                GaldeNoConstants.DiscoveryCommand,
                 token);
         }
     }

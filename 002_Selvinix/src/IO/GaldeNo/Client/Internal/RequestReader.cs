@@ -282,7 +282,7 @@ namespace Selvinix.IO.GaldeNo.Client.Internal
 
             // A wrong SOH is always logged. It only throws when the request has the StartOfHeader
             // validation flag set; otherwise parsing goes on with the received byte.
-            if (_startOfHeader != 0xF4)
+            if (_startOfHeader != GaldeNoConstants.StartOfHeader)
             {
                 _logger.LogDebug("Invalid GaldeNo SOH received: {SOH}", _startOfHeader);
 
@@ -291,7 +291,7 @@ namespace Selvinix.IO.GaldeNo.Client.Internal
                 {
                     throw new GaldeNoException(request, GaldeNoError.InvalidStartOfHeader,
                         _rm.FormatString("Ex_InvalidStartOfHeader",
-                            ((byte)0xF4).ToHexString(),
+                            GaldeNoConstants.StartOfHeader.ToHexString(),
                             _startOfHeader.ToHexString()));
                 }
             }
@@ -371,7 +371,7 @@ namespace Selvinix.IO.GaldeNo.Client.Internal
 
             // For example, a length of 3 gives a body of 5 bytes: 3 data bytes followed by the
             // 2-byte checksum.
-            _bodySize = _dataLength + 2; // +2 for the checksum
+            _bodySize = _dataLength + GaldeNoConstants.ChecksumSize;
 
             // The body size is clamped so that ReadBody never slices past the buffer, whatever the
             // length field says.
@@ -392,7 +392,7 @@ namespace Selvinix.IO.GaldeNo.Client.Internal
             // should never retry, even if the error handler suppresses it.
             if (request.DataExpectation.IsSatisfiedBy(1) &&
                 _data.Length == 1 && 
-                _data[0] == 0x15)
+                _data[0] == GaldeNoConstants.SerialNack)
             {
                 _logger.LogDebug("GaldeNo NACK received");
 

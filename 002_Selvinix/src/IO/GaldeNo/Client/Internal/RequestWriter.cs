@@ -104,7 +104,7 @@ namespace Selvinix.IO.GaldeNo.Client.Internal
             _memStream.Position = 0L;
 
             // write the fixed-width header
-            _writer.Write((byte)0xF4);
+            _writer.Write(GaldeNoConstants.StartOfHeader);
             // The field order must match what the reader parses: SOH, address, command, length,
             // data, checksum.
             _writer.Write(request.Address.Value);

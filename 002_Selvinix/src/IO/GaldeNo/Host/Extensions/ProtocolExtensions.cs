@@ -25,7 +25,7 @@ namespace Selvinix.IO.GaldeNo.Host.Extensions
             // Frames with a different start byte are dropped silently, with no response written.
             host.Use(async (context, next) =>
             {
-                if (context.Request.StartOfHeader == 244)
+                if (context.Request.StartOfHeader == GaldeNoConstants.StartOfHeader)
                 {
                     await next().ConfigureAwait(false);
                 }
@@ -38,10 +38,10 @@ namespace Selvinix.IO.GaldeNo.Host.Extensions
         {
             host.Use(async (context, next) =>
             {
-                // A broadcast with command 62 is answered with an acknowledgement carrying this
+                // A broadcast discovery command is answered with an acknowledgement carrying this
                 // host's address, whatever the host address is.
                 if (context.Request.Address == (byte)GaldeNoAddress.Broadcast
-                    && context.Request.Command == 62)
+                    && context.Request.Command == GaldeNoConstants.DiscoveryCommand)
                 {
                     context.Response.Address = (byte)context.HostAddress;
                     await context.Response.WriteAck().ConfigureAwait(false);

@@ -23,7 +23,7 @@ namespace Selvinix.IO.GaldeNo.Host.Extensions
                 throw new ArgumentNullException(nameof(response));
             }
 
-            return response.Write(new byte[] { 6 }, cancellationToken);
+            return response.Write(new byte[] { GaldeNoConstants.SerialAck }, cancellationToken);
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace Selvinix.IO.GaldeNo.Host.Extensions
                 throw new ArgumentNullException(nameof(response));
             }
 
-            return response.Write(new byte[] { 21 }, cancellationToken);
+            return response.Write(new byte[] { GaldeNoConstants.SerialNack }, cancellationToken);
         }
 
         internal static Task Write(this IGaldeNoResponse response, IBinarySerializable serializable, CancellationToken cancellationToken = default)

@@ -16,7 +16,7 @@ namespace Selvinix.IO.GaldeNo.Host.Internal
         {
             Version = request.Version;
             // Echoes the start-of-header value that the header validator accepts.
-            StartOfHeader = 244;
+            StartOfHeader = GaldeNoConstants.StartOfHeader;
             Address = request.Address;
             Command = request.Command;
             Body = new MemoryStream(_buffer, writable: true);
