@@ -22,7 +22,7 @@ namespace Selvinix.Tests
         private static byte[] Reply(byte address, params byte[] data)
         {
             var frame = new byte[] { 0xF4, address, 0x87, (byte)data.Length, 0 }.Concat(data).ToArray();
-            var sum = ((ReadOnlySpan<byte>)frame).OnesCompliment16();
+            var sum = ((ReadOnlySpan<byte>)frame).OnesComplement16();
             return frame.Concat(new[] { (byte)sum, (byte)(sum >> 8) }).ToArray();
         }
 

@@ -32,11 +32,11 @@ internal class BitMemoryStream : MemoryStream
     /// <summary>
     /// Seeks into the stream and truncates any fractional bits.
     /// </summary>
-    /// <param name="d">The number of bytes to move by.</param>
-    /// <param name="s">The seek origin.</param>
-    internal void Seek(double d, SeekOrigin s)
+    /// <param name="offset">The number of bytes to move by.</param>
+    /// <param name="origin">The seek origin.</param>
+    internal void Seek(double offset, SeekOrigin origin)
     {
         // Fractional byte offsets are dropped, not rounded: seeking by 2.75 moves by 2 bytes.
-        base.Seek(Convert.ToInt64(Math.Truncate(d)), s);
+        base.Seek(Convert.ToInt64(Math.Truncate(offset)), origin);
     }
 }

@@ -15,12 +15,12 @@ namespace Selvinix.TL50
         /// <summary>
         /// Segment n gets the pair 0x90+n and 0xB0+n, so segment 9 uses 0x99 and 0xB9.
         /// </summary>
-        private SimpleSegmentParametersDto(byte segementNumber) : 
-            base((byte)(0x90 + segementNumber), (byte)(0xB0 + segementNumber))
+        private SimpleSegmentParametersDto(byte segmentNumber) : 
+            base((byte)(0x90 + segmentNumber), (byte)(0xB0 + segmentNumber))
         {
             // Since byte is unsigned, only the upper bound can fail; the check runs after the base
             // constructor has already taken the pair.
-            if (segementNumber < 0 || segementNumber >= AllSegmentSettings.MaxNumberOfLightSegments)
+            if (segmentNumber < 0 || segmentNumber >= AllSegmentSettings.MaxNumberOfLightSegments)
             {
                 throw new IndexOutOfRangeException($"Please enter a 0-based index, 0 through {AllSegmentSettings.MaxNumberOfLightSegments - 1}.");
             }
@@ -99,8 +99,7 @@ namespace Selvinix.TL50
 
             foreach (int index in Enumerable.Range(0, dtos.Capacity))
             {
-                byte localSegementNumber = (byte)index;
-                dtos.Add(new SimpleSegmentParametersDto(localSegementNumber));
+                dtos.Add(new SimpleSegmentParametersDto((byte)index));
             }
             return dtos;
         }

@@ -52,7 +52,7 @@ namespace Selvinix.TL50
                                 RotationalDirection? direction = null)
         {
             // Only the chosen segment gets new settings; the other entries keep their defaults.
-            var t = SetSegmentAync(segmentNumber, animation, color1, intensity1,
+            var t = SetSegmentAsync(segmentNumber, animation, color1, intensity1,
                                 speed, pattern, color2, intensity2, direction);
             t.Wait();
 
@@ -335,7 +335,7 @@ namespace Selvinix.TL50
         // Read the command DTO, and update it with the new values.
         // We do this with mode first, and then the command after
         // checking for acks in the mode changed.
-        private async Task<IGaldeNoResponse> SetSegmentAync(int segmentNumber, SegmentAnimation? a, Color? c1, Intensity? i1, Speed? s, FlashPattern? p, Color? c2, Intensity? i2, RotationalDirection? d)
+        private async Task<IGaldeNoResponse> SetSegmentAsync(int segmentNumber, SegmentAnimation? a, Color? c1, Intensity? i1, Speed? s, FlashPattern? p, Color? c2, Intensity? i2, RotationalDirection? d)
         {
             // Ten segments, 0 to 9; 10 or -1 throws before anything is sent.
             if(segmentNumber < 0 || segmentNumber >= AllSegmentSettings.MaxNumberOfLightSegments)

@@ -31,14 +31,14 @@ internal abstract class BinaryDto : ValueObject, IBinarySerializable
         var bindingFlags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
         // Find all properties in the class that are decorated with BinaryFieldAttribute
-        var @ulfs = GetType().GetProperties(bindingFlags)
+        var fieldProperties = GetType().GetProperties(bindingFlags)
             .Select(p => (PropertyInfo: p, Attribute: p.GetCustomAttribute<BinaryFieldAttribute>()))
             .Where(t => t.Attribute != null)
             .OrderBy(pf => pf.Attribute!.Ordinal)
             .ToList();
 
         // Verify that the attributes have unique ordinal values
-        var attributes = ulfs.Select(f => f.Attribute!).ToList();
+        var attributes = fieldProperties.Select(f => f.Attribute!).ToList();
         // Two properties with the same ordinal would make field order ambiguous, so the first
         // duplicate found is reported.
         var duplicate = attributes.GroupBy(p => p.Ordinal).Where(g => g.Count() > 1).SelectMany(g => g).FirstOrDefault();
@@ -62,7 +62,7 @@ internal abstract class BinaryDto : ValueObject, IBinarySerializable
         // The running offset grows by each field's size, so without explicit offsets fields are
         // packed end to end, for example a 1-byte field followed by a 4-bit field at offset 1.0.
         double offset = 0;
-        foreach ((var property, var binaryField) in ulfs)
+        foreach ((var property, var binaryField) in fieldProperties)
         {
             // An attribute offset of zero means "use the running offset", so a field can never be
             // placed explicitly at offset zero after other fields.
@@ -74,17 +74,17 @@ internal abstract class BinaryDto : ValueObject, IBinarySerializable
                 throw new InvalidOperationException("Offset for property " + property.Name + " overlapped with a previously defined field.");
             }
 
-            DtoField ulf;
+            DtoField field;
             var type = property.PropertyType;
             if (type.IsSerializablePrimitive() || type.IsEnum || type == typeof(Bits))
             {
-                ulf = new PropertyDtoField(property, this, binaryField.Ordinal, explicitOffset, binaryField.BitCount);
+                field = new PropertyDtoField(property, this, binaryField.Ordinal, explicitOffset, binaryField.BitCount);
             }
             else if (type.IsGenericList())
             {
                 // List fields need a whole-byte start, so a fractional running offset is converted
                 // to an integer here.
-                ulf = new PropertyListField(property, this, binaryField.Ordinal, Convert.ToInt32(explicitOffset), binaryField.Capacity);
+                field = new PropertyListField(property, this, binaryField.Ordinal, Convert.ToInt32(explicitOffset), binaryField.Capacity);
             }
             else
             {
@@ -92,10 +92,10 @@ internal abstract class BinaryDto : ValueObject, IBinarySerializable
                     $"The property type {type} cannot be serialized.");
             }
 
-            AddField(ulf);
+            AddField(field);
             // The running offset moves to the end of this field, gap before an explicit offset
             // included, so a later implicit field starts after it.
-            offset = ulf.Offset + ulf.Size;
+            offset = field.Offset + field.Size;
         }
     }
 

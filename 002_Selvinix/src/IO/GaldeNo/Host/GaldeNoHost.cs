@@ -328,7 +328,7 @@ namespace Selvinix.IO.GaldeNo.Host
 
             _writer.Write(response.Data.Span);
             // The checksum covers the bytes written so far and is appended after them.
-            _writer.Write(_memStream.OnesCompliment16());
+            _writer.Write(_memStream.OnesComplement16());
         }
 
         /// <summary>

@@ -425,7 +425,7 @@ namespace Selvinix.IO.GaldeNo.Client.Internal
         private void ParseChecksum(IGaldeNoRequest request)
         {
             // The checksum covers every byte before it: the header and the data.
-            var expected = ((ReadOnlyMemory<byte>)_buffer.Slice(0, (int)_memStream.Position)).OnesCompliment16();
+            var expected = ((ReadOnlyMemory<byte>)_buffer.Slice(0, (int)_memStream.Position)).OnesComplement16();
 
             // BinaryReader reads the two checksum bytes little-endian, as the writer wrote them.
             _checksum = _reader.ReadUInt16();

@@ -128,7 +128,7 @@ namespace Selvinix.IO.GaldeNo.Client.Internal
             _writer.Write(request.Data);
 
             // write the 16-bit, one's complement checksum to the buffer
-            _writer.Write(_memStream.OnesCompliment16());
+            _writer.Write(_memStream.OnesComplement16());
         }
 
         private GaldeNoException TimeoutException(IGaldeNoRequest request)

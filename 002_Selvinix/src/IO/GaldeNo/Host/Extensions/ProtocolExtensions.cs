@@ -78,7 +78,7 @@ namespace Selvinix.IO.GaldeNo.Host.Extensions
                 ReadOnlyMemory<byte> buffer = request.FrameBuffer
                     .Slice(0, request.HeaderSize + request.DataLength);
 
-                ushort checksum = buffer.Span.OnesCompliment16();
+                ushort checksum = buffer.Span.OnesComplement16();
                 // Mismatched checksums are dropped silently rather than negatively acknowledged.
                 if (context.Request.Checksum == checksum)
                 {

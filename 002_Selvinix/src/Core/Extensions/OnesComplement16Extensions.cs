@@ -7,9 +7,9 @@ namespace Selvinix.Core.Extensions
     /// 16-bit ones' complement of the byte sum. For example, bytes 0x01 and 0x02 sum to 0x0003 and
     /// give 0xFFFC; an empty buffer gives 0xFFFF.
     /// </summary>
-    internal static class OnesCompliment16Extensions
+    internal static class OnesComplement16Extensions
     {
-        internal static ushort OnesCompliment16(this ReadOnlySpan<byte> buffer) {
+        internal static ushort OnesComplement16(this ReadOnlySpan<byte> buffer) {
             ushort sum = 0;
             foreach (byte b in buffer) {
                 sum += b; // Intentional overflow expected here.
@@ -17,11 +17,11 @@ namespace Selvinix.Core.Extensions
             return (ushort) ~sum;
         }
 
-        internal static ushort OnesCompliment16(this ReadOnlyMemory<byte> buffer) {
-            return buffer.Span.OnesCompliment16();
+        internal static ushort OnesComplement16(this ReadOnlyMemory<byte> buffer) {
+            return buffer.Span.OnesComplement16();
         }
 
-        internal static ushort OnesCompliment16(this MemoryStream stream) {
+        internal static ushort OnesComplement16(this MemoryStream stream) {
             if (stream == null) {
                 throw new ArgumentNullException(nameof(stream));
             }
@@ -29,7 +29,7 @@ namespace Selvinix.Core.Extensions
             // Only the bytes before Position are summed, not the full stream length; GetBuffer
             // throws if the buffer of the MemoryStream is not exposable.
             var span = new ReadOnlySpan<byte>(stream.GetBuffer(), 0, (int) stream.Position);
-            return span.OnesCompliment16();
+            return span.OnesComplement16();
         }
     }
 }
