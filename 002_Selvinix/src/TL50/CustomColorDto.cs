@@ -12,7 +12,7 @@ namespace Selvinix.TL50
         /// </summary>
         public CustomColorDto() : this(readCommand: 0x00, writeCommand: 0x00)
         {
-            // Exists only for it behind used by the BinaryDto class.
+            // Exists only to be used by the BinaryDto class.
         }
 
         private CustomColorDto(byte readCommand, byte writeCommand) : base(readCommand, writeCommand)

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 
 namespace Selvinix.Core.Extensions
 {
-    // Extensions used to simplify interacting with the SempahoreSlim class.
+    // Extensions used to simplify interacting with the SemaphoreSlim class.
     internal static class SemaphoreSlimExtensions
     {
         #region Internal methods

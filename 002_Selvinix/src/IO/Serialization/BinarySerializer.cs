@@ -127,9 +127,8 @@ internal sealed class BinarySerializer : ISerializationContext, IDisposable, IDe
         Type valueType = value.GetType();
 
         // Bits are written as they are, whatever size was requested.
-        if (value is Bits)
+        if (value is Bits bits)
         {
-            var bits = (Bits)value;
             Add(bits);
         }
         else if (0 <= sizeInBytes && sizeInBytes < 1)
@@ -138,8 +137,7 @@ internal sealed class BinarySerializer : ISerializationContext, IDisposable, IDe
             // to their underlying integer first, so the value can be widened to a ulong and packed
             // into the bit count, for example 0.375 bytes giving 3 bits.
             var enumValue = Convert.ChangeType(value, valueType.IsEnum ? Enum.GetUnderlyingType(valueType) : valueType);
-            Bits bits = Bits.Create(sizeInBytes, Convert.ToUInt64(enumValue));
-            Add(bits);
+            Add(Bits.Create(sizeInBytes, Convert.ToUInt64(enumValue)));
         }
         else if (valueType == typeof(char))
             Add((char)value);

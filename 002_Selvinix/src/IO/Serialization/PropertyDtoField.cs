@@ -30,7 +30,7 @@ internal class PropertyDtoField : DtoField
         _info = info;
         // The property is read once here, so an unreadable property fails at construction.
         _source = source ?? throw new ArgumentNullException(nameof(source));
-        var value = info.GetValue(source);
+        info.GetValue(source);
         Ordinal = ordinal;
     }
 
@@ -58,9 +58,8 @@ internal class PropertyDtoField : DtoField
     {
         // Bit-field reads return Bits; these are converted to the property type, using an enum's
         // underlying integer, before assignment.
-        if (value is Bits && Type.GetType(_info.PropertyType.FullName) != typeof(Bits))
+        if (value is Bits bits && _info.PropertyType != typeof(Bits))
         {
-            var bits = (Bits)value;
             var fieldType = _info.PropertyType.IsEnum ? Enum.GetUnderlyingType(_info.PropertyType) : _info.PropertyType;
             _info.SetValue(_source, Convert.ChangeType(bits.Value, fieldType));
         }

@@ -187,15 +187,15 @@ namespace Selvinix.IO.GaldeNo.Host
                         ParseBody(request);
                         await HandleRequest(request).ConfigureAwait(false);
                     }
-                    catch (OperationCanceledException ex) when (timeoutCts.IsCancellationRequested)
+                    catch (OperationCanceledException) when (timeoutCts.IsCancellationRequested)
                     {
                         if (this._cts.IsCancellationRequested)
                         {
                             throw;
                         }
 
-                        // GaldeNo we got a stop start of header but the message timed out
-                        // throw away messages until we cancel the main CancellationTokenSource
+                        // We got a start of header but the message timed out: throw away
+                        // messages until the main CancellationTokenSource is cancelled
                     }
                 }
             }
