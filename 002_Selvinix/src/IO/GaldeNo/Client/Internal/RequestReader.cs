@@ -17,13 +17,8 @@ namespace Selvinix.IO.GaldeNo.Client.Internal
     /// Implements a GaldeNo response reader to read responses from a GaldeNo device.
     /// 
     /// GaldeNo responses must follow this pattern:
-    /// +-------+-------+-------+--------+-------------+------+-------+
-    /// | Byte0 | Byte1 | Byte2 |  Byte3 |     Byte4   | ...  | Byte1 |
-    /// +-------+-------+-------+--------+-------------+------+-------+
-    /// |  SOH  |  ADR  |  CMD  | Length | Data1...Data|  Data...Length-2 | CSUM |
-    /// +-------+-------+-------+--------+-------------+------+-------+
-    /// |  SOH  |  ADR  |  CMD  | Length_lsb | Length_msb | Data1...Data|  Data...Length-2 | CSUM |
-    /// +-------+-------+-------+------------+------------+-------------+------+-------+
+    /// V1: | SOH | ADR | CMD | Length                  | Data (Length bytes) | CSUM (2 bytes) |
+    /// V2: | SOH | ADR | CMD | Length_lsb | Length_msb | Data (Length bytes) | CSUM (2 bytes) |
     /// 
     /// 
     /// However, this class only reads the response, it does not validate it. That is left
